@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class invertedMask : Image
+{
+    public override Material materialForRendering
+    {
+        get
+        {
+            Material result = base.materialForRendering;
+            // A NotEqual stencil test draws only outside the masked area, the reverse of a normal
+            // Mask.
+            result.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            return result;
+        }
+    }
+}
