@@ -1,5 +1,5 @@
 using UnityEngine;
-public enum BarkType { Red, Green, Blue, Magenta };
+public enum BarkType { bark, fire, longShot };
 public class barkPowerUpItem : MonoBehaviour
 {
     float timer;

@@ -23,7 +23,7 @@ public class blockDirectionDetection : MonoBehaviour
         {
             if (trigger == 4 || trigger == 1)
             {
-                if(other.gameObject.tag != "Player" || other.gameObject.tag != "enemy")
+                if(other.gameObject.tag != "Player" && other.gameObject.tag != "enemy")
                 {
                     // The blocked flag stays set until something leaves this sensor.
                     vBlock = true;
@@ -38,7 +38,7 @@ public class blockDirectionDetection : MonoBehaviour
             }
             if (trigger == 2 || trigger == 3)
             {
-                if (other.gameObject.tag != "Player" || other.gameObject.tag != "enemy")
+                if (other.gameObject.tag != "Player" && other.gameObject.tag != "enemy")
                 {
                     hBlock = true;
                     triggerSide.TriggerEnteredHorizontal(trigger, true);
@@ -60,7 +60,7 @@ public class blockDirectionDetection : MonoBehaviour
     {
         if (triggerSide.blockMoved == false)
         {
-            if (other.gameObject.tag != "Player" || other.gameObject.tag != "enemy")
+            if (other.gameObject.tag != "Player" && other.gameObject.tag != "enemy")
             {
                 if (trigger == 4 || trigger == 1)
                 {

@@ -30,7 +30,7 @@ public class dialogueChoice : MonoBehaviour {
     public void NoChoice() {
     }
 
-    private void OnColliderEnter2D(Collider2D other) {
+    private void OnTriggerEnter2D(Collider2D other) {
         if (other.tag == "playerAttackHitBox") {
             prompt.SetActive(true);
 

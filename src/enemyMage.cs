@@ -37,9 +37,9 @@ public class enemyMage : MonoBehaviour
     private void FixedUpdate()
     {
         
-        // Because of the OR, the cycle also runs while paused as long as the enemyHealthManager
-        // child still has health.
-        if (!gameEventManager.geMan.pauseToggle || GetComponentInChildren<enemyHealthManager>().enemyCurrentHealth>0)
+        // The cycle runs only while unpaused and while the enemyHealthManager child still has
+        // health.
+        if (!gameEventManager.geMan.pauseToggle && GetComponentInChildren<enemyHealthManager>().enemyCurrentHealth>0)
         {
             //idle phase
             if (idleTimer > 0 && !anim.GetBool("attackPrep") && !anim.GetBool("attacking"))

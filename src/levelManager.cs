@@ -77,6 +77,8 @@ public class levelManager : MonoBehaviour
             gameEventManager.geMan.EventSetter(29, true);
             gameEventManager.geMan.Save();
         }
+        // The choice is made, so a waiting load may go on with this scene.
+        willLoadSoon = false;
     }
 
     

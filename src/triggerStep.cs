@@ -99,9 +99,8 @@ public class triggerStep : MonoBehaviour
                 }
                 else {
                     if (destroyVfx != null) {
-                        // The effect always spawns at the first object's position, whichever
-                        // object is removed.
-                        Instantiate(destroyVfx, triggeredObject[0].transform.position, Quaternion.Euler(Vector3.zero) );
+                        // The effect spawns at each removed object's position.
+                        Instantiate(destroyVfx, triggeredObject[i].transform.position, Quaternion.Euler(Vector3.zero) );
                     }
                     Destroy(triggeredObject[i]);
                    

@@ -1,0 +1,4 @@
+/// <summary>
+/// Type of Player.state, saved with the player record; no state is named yet.
+/// </summary>
+public enum PlayerState { }

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Parent of a push block's side sensors (blockDirectionDetection). It records, per sensor, whether
+/// something blocks that side: triggers 1 and 4 on the vertical axis, 2 and 3 on the horizontal.
+/// </summary>
+public class movableBlock : MonoBehaviour
+{
+    public bool blockMoved;
+    private bool[] verticalBlocked = new bool[5];
+    private bool[] horizontalBlocked = new bool[5];
+
+    public void TriggerEnteredVertical(int trigger, bool blocked)
+    {
+        verticalBlocked[trigger] = blocked;
+        Debug.Log(gameObject.name + ": side " + trigger + (blocked ? " blocked." : " free."));
+    }
+
+    public void TriggerEnteredHorizontal(int trigger, bool blocked)
+    {
+        horizontalBlocked[trigger] = blocked;
+        Debug.Log(gameObject.name + ": side " + trigger + (blocked ? " blocked." : " free."));
+    }
+}
