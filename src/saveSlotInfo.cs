@@ -60,8 +60,10 @@ public class saveSlotInfo : MonoBehaviour
 
     public void NewGameWarning(bool warning)
     {
-        // Only kept in memory here; the slot is written to disk when settings are next saved.
+        // Written to disk as LoadSlot does, so the main scene's SettingsManager saves the new game
+        // into this slot.
         SettingsManager.sm.currentSettings.currentSaveSlot = currentSaveSlot;
+        SaveSystem.SaveSettings(SettingsManager.sm.currentSettings);
         if (warning == true)
         {
             warningBox.SetActive(true);

@@ -17,8 +17,16 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 5f };
-        /// <summary>The pipeline stages are components on the camera object or its children.</summary>
-        public T GetCinemachineComponent<T>() where T : CinemachineComponentBase => GetComponentInChildren<T>();
+        /// <summary>The pipeline stages are components on the camera object or its children, active or not.</summary>
+        public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
+        {
+            foreach (var t in transform.SelfAndDescendants())
+            {
+                var c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return null;
+        }
     }
 
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
