@@ -64,7 +64,7 @@ namespace Example
                     Engine.Frame();
                     break;
                 case "hover": Host.Hover(string.Join(" ", w, 1, w.Length - 1)); Engine.Frame(); break;
-                case "drag": Host.Drag(w[1], w[2]); Engine.Frame(); break;
+                case "drag": Host.Drag(string.Join(" ", w, 1, w.Length - 2), w[w.Length - 1]); Engine.Frame(); break;
                 default: Console.WriteLine("  ? unknown command " + w[0]); break;
             }
             return true;
@@ -85,6 +85,30 @@ namespace Example
             }
             if (state != lastState) Console.WriteLine("  " + state);
             lastState = state;
+            EchoItems();
+        }
+
+        static string[] lastItems = { "", "", "" };
+
+        /// <summary>The inventory (slot:title xamount, E when equipped), the tooltip and the item prompt, each when it changes.</summary>
+        static void EchoItems()
+        {
+            string items = "";
+            for (int i = 0; Inventory.inv != null && i < Inventory.inv.items.Count; i++)
+            {
+                var data = Inventory.inv.slots[i].GetComponentInChildren<ItemData>();
+                if (Inventory.inv.items[i].ID != -1 && data != null)
+                    items += " " + i + ":" + data.item.Title + " x" + data.amount + (data.GetComponentInChildren<UnityEngine.UI.Text>().text == "E" ? " E" : "") + ";";
+            }
+            string[] now =
+            {
+                items == "" ? "" : "inventory" + items,
+                ToolTip.tool == null ? "" : "tooltip \"" + ToolTip.tool.toolText.text.Replace("\n", " ") + "\"",
+                Prompt.pr == null ? "" : "prompt \"" + Prompt.pr.textString.text.Replace("\n", " ").Trim() + "\" [" + Prompt.pr.yesField.text + " / " + Prompt.pr.noField.text + "]"
+            };
+            for (int k = 0; k < now.Length; k++)
+                if (now[k] != lastItems[k] && now[k] != "") Console.WriteLine("  " + now[k]);
+            lastItems = now;
         }
     }
 }

@@ -704,7 +704,7 @@ namespace Example
             copy.transform.localPosition = new Vector3(x, y, 0);
         }
 
-        static void Chest(GameObject parent, float x, float y, int itemID, int triggerID, bool coins)
+        public static void Chest(GameObject parent, float x, float y, int itemID, int triggerID, bool coins)
         {
             var chest = Obj("Chest", parent, null, x, y);
             Add<SpriteRenderer>(chest);

@@ -112,6 +112,7 @@ public class gameEventManager : MonoBehaviour
         {
             GameObject itemInstanced = Instantiate(itemPickup);
             itemInstanced.GetComponent<itemPickup>().ItemSetup(id);
+            itemInstanced.GetComponent<itemPickup>().id = id;
             itemInstanced.transform.position = placement;
             itemInstanced.transform.localScale = new Vector3(2f, 2f, 0f);
         }
