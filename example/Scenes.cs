@@ -659,7 +659,7 @@ namespace Example
             return p;
         }
 
-        /// <summary>The hub: a shop ghost (shown once event 6 is set) 4 tiles right of the spawn.</summary>
+        /// <summary>The hub: a shop ghost (shown once event 6 is set) 4 tiles right of the spawn; the portal leads back.</summary>
         static GameObject HubItems()
         {
             var p = Prefab("HubItems", "levelItems");
@@ -674,7 +674,6 @@ namespace Example
                 d.dialogue = new[] { "Welcome! Have a look." };
                 d.shopPopUp = Shop();
             });
-            Box(Obj("Exit", p, "exit", 10.5f, -6.5f), 1, 1, true);
             return p;
         }
 
