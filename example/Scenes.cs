@@ -176,8 +176,9 @@ namespace Example
 
         public static void BuildTitle()
         {
-            BuildManagers();
+            // Settings start first (as in main), so a muted volumeManager is not unmuted by their broadcast.
             Add<SettingsManager>(Obj("SettingsManager"));
+            BuildManagers();
             var canvas = Obj("Canvas");
             Add<Canvas>(canvas);
             var loaderObj = Obj("GameLoader", canvas);

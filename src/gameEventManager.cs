@@ -371,6 +371,7 @@ public class gameEventManager : MonoBehaviour
             StreamReader reader = new StreamReader(file);
             PlayerData data = JsonUtility.FromJson<PlayerData>(reader.ReadToEnd());
 
+            savedStage = data.currentStage;
             levelManager.levelMan.StageSelector(data.currentStage);
             Debug.Log("loading data: stage " + data.currentStage + " " + levelManager.levelMan.levels[(int)data.currentStage].tilePrefab.gameObject.name + ".");
 
