@@ -76,6 +76,8 @@ namespace Example
             lines.Clear();
             string state = "[" + SceneManager.GetActiveScene().name + "]";
             if (UIManager.uiMan != null && UIManager.uiMan.statusText.activeSelf) state += " status \"" + UIManager.uiMan.statusValue.text + "\"";
+            var talk = dialogueManager.dman;
+            if (talk != null && talk.dialogueBox.activeSelf) state += " says \"" + (talk.namePlate.activeSelf ? talk.name.text + ": " : "") + talk.dText.text + "\"";
             if (playerController.pCon != null)
             {
                 var p = playerController.pCon.transform.position;
