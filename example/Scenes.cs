@@ -349,7 +349,6 @@ namespace Example
                 a.noButton = no.gameObject;
                 a.removeAdsPanel = Obj("AdsOffer", ad);
             });
-            Inactive(no.gameObject);
             yes.onClick.AddPersistentListener(display.ShowRewardedAd);
             no.onClick.AddPersistentListener(display.ReturnToTitle);
             var over = Add<gameOver>(p, g =>
