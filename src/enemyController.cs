@@ -35,6 +35,7 @@ public class enemyController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        qt = FindObjectOfType<questTracker>();
         EnemySetup();
     }
 
