@@ -623,7 +623,8 @@ namespace Example
 
         /// <summary>
         /// Stage 0's level objects, from the spawn at (2.5, -2.5): a coin 3 tiles right, an item 6
-        /// right, the slime 12 right; a chest 4 down, the ghost 4 down and 4 right, the checkpoint
+        /// right, the slime 12 right; a chest with the portal 4 down, the ghost (meeting it opens the
+        /// hub's shop, event 6) 4 down and 4 right, the checkpoint
         /// 4 down and 8 right, the exit 4 down and 16 right.
         /// </summary>
         static GameObject MeadowItems(GameObject slime)
@@ -634,12 +635,14 @@ namespace Example
             pickup.transform.SetParent(p.transform, false);
             pickup.transform.localPosition = new Vector3(8.5f, -2.5f, 0);
             Place(slime, p, 14.5f, -2.5f);
-            Chest(p, 2.5f, -6.5f, 2, 10, false);
+            Chest(p, 2.5f, -6.5f, 5, 10, false);
             var ghost = Obj("Ghost", p, null, 6.5f, -6.5f);
             Add<SpriteRenderer>(ghost);
             Box(ghost, 1.5f, 1.5f, true);
             Add<dialogueCall>(ghost, d =>
             {
+                d.isEventTrigger = true;
+                d.triggerID = 6;
                 d.names = new[] { "Ghost", "Misha" };
                 d.dialogue = new[] { "Boo! Don't be scared, little dog.", "Woof!" };
             });

@@ -324,8 +324,8 @@ public class ItemsTests : GameTest
         Walk("s", 1f);
         Input.Press("z");
         Run(0.1f);
-        Assert.Equal("Misha found Chew Toy!", Status);
-        Assert.Equal(2, Inv.items[2].ID);
+        Assert.Equal("Misha found Dreamy Meadow Portal!", Status);
+        Assert.Equal(5, Inv.items[2].ID);
         Assert.True(Event(10));
         gameEventManager.geMan.Save();
         Restart();
