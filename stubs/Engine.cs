@@ -23,7 +23,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour mb, MethodInfo m, double due, float rate)> invokes = new List<(MonoBehaviour, MethodInfo, double, float)>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, double due)> delayedDestroys = new List<(Object, double)>();
         static long fixedPhase, endPhase;
         static string sceneToLoad;
         /// <summary>Exceptions thrown by game code (logged, and the frame goes on, as in Unity).</summary>
@@ -83,7 +82,7 @@ namespace UnityEngine
         {
             foreach (var go in all.Where(g => g.transform.parent == null).ToArray()) DestroyNow(go);
             all.Clear(); pendingWake.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear();
-            destroyQueue.Clear(); delayedDestroys.Clear(); Errors.Clear();
+            destroyQueue.Clear(); Errors.Clear();
             sceneToLoad = null; building = 0; frame = 0; Time.time = 0f;
             SceneManagement.SceneManager.activeName = "";
             Input.Clear();
@@ -178,7 +177,6 @@ namespace UnityEngine
         }
 
         internal static void MarkForDestroy(Object obj) { if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj); }
-        internal static void DestroyLater(Object obj, float delay) => delayedDestroys.Add((obj, Time.time + delay));
 
         internal static void DestroyNow(Object obj)
         {
@@ -222,11 +220,6 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            foreach (var d in delayedDestroys.Where(d => d.due <= Time.time + 1e-6).ToArray())
-            {
-                delayedDestroys.Remove(d);
-                MarkForDestroy(d.obj);
-            }
             while (destroyQueue.Count > 0)
             {
                 var batch = destroyQueue.ToArray();

@@ -71,8 +71,6 @@ namespace UnityEngine
             Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, Array.Empty<object>());
     }
 
     public class Component : Object
@@ -101,7 +99,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
     }
 
     public class Transform : Component
@@ -117,8 +114,7 @@ namespace UnityEngine
             get => parentT == null ? localPosition : parentT.position + localPosition;
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {

@@ -85,7 +85,6 @@ namespace UnityEngine
         Vector3 angles;
         public static Quaternion identity => new Quaternion();
         public static Quaternion Euler(Vector3 e) => new Quaternion { angles = e };
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(angles.x), Wrap(angles.y), Wrap(angles.z));
         static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
     }

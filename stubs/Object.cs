@@ -69,14 +69,8 @@ namespace UnityEngine
         }
 
         // ---- Destroy ----
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float delay)
-        {
-            if (!Alive(obj)) return;
-            if (delay > 0f) { Engine.DestroyLater(obj, delay); return; }
-            Engine.MarkForDestroy(obj);
-        }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
+        public static void Destroy(Object obj) { if (Alive(obj)) Engine.MarkForDestroy(obj); }
+        internal static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

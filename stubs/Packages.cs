@@ -57,8 +57,6 @@ namespace Cinemachine
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     /// <summary>A timeline player: time advances with the frames while playing, at the graph's speed, and holds at the end.</summary>
     public class PlayableDirector : Behaviour, ITicking
     {
@@ -66,16 +64,16 @@ namespace UnityEngine.Playables
         /// <summary>Host side: the length of the timeline asset.</summary>
         public double duration;
         internal double speed = 1;
-        public PlayState state { get; private set; } = PlayState.Paused;
+        bool playing;
         public PlayableGraph playableGraph => new PlayableGraph { director = this };
 
-        public void Play() { speed = 1; state = PlayState.Playing; }
-        public void Pause() => state = PlayState.Paused;
-        public void Resume() => state = PlayState.Playing;
+        public void Play() { speed = 1; playing = true; }
+        public void Pause() => playing = false;
+        public void Resume() => playing = true;
 
         void ITicking.Tick(float dt)
         {
-            if (state != PlayState.Playing || !enabled) return;
+            if (!playing || !enabled) return;
             time = System.Math.Min(duration, time + dt * speed);
         }
     }

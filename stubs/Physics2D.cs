@@ -13,7 +13,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        internal Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
 
     public class BoxCollider2D : Collider2D
@@ -52,10 +52,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -120,7 +116,7 @@ namespace UnityEngine
                 if (origin.x > b.minX && origin.x < b.maxX && origin.y > b.minY && origin.y < b.maxY) continue;
                 float tMin = 0f, tMax = distance;
                 if (!Slab(origin.x, dir.x, b.minX, b.maxX, ref tMin, ref tMax) || !Slab(origin.y, dir.y, b.minY, b.maxY, ref tMin, ref tMax)) continue;
-                if (tMin < best) { best = tMin; hit = new RaycastHit2D { collider = c, distance = tMin, point = origin + dir * tMin }; }
+                if (tMin < best) { best = tMin; hit = new RaycastHit2D { collider = c }; }
             }
             return hit;
         }

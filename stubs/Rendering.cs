@@ -231,7 +231,6 @@ namespace UnityEngine
             playedFor = 0f;
             isPlaying = clip != null;
         }
-        public void Stop() => isPlaying = false;
 
         void ITicking.Tick(float dt)
         {
