@@ -375,11 +375,7 @@ namespace Example
             Add<Image>(slot);
             Add<Slot>(slot);
 
-            var item = Prefab("Item");
-            Add<Image>(item);
-            Add<CanvasGroup>(item);
-            Add<ItemData>(item);
-            Add<Text>(Obj("Amount", item));
+            var item = ItemPrefab("Item");
 
             var tooltip = Prefab("ToolTip");
             var tipText = Obj("ToolTipText", tooltip);
@@ -393,6 +389,17 @@ namespace Example
                 i.toolTip = tooltip;
             });
             return inv;
+        }
+
+        /// <summary>An inventory or shop entry: draggable item data with its amount label as first child.</summary>
+        static GameObject ItemPrefab(string name)
+        {
+            var p = Prefab(name);
+            Add<Image>(p);
+            Add<CanvasGroup>(p);
+            Add<ItemData>(p);
+            Add<Text>(Obj("Amount", p));
+            return p;
         }
 
         /// <summary>The yes/no box used for items, the shop and the level exit.</summary>
@@ -687,11 +694,7 @@ namespace Example
             var container = Obj("ShopContainer", p);
             var slot = Prefab("ShopSlot");
             Add<Image>(slot);
-            var item = Prefab("ShopItem");
-            Add<Image>(item);
-            Add<CanvasGroup>(item);
-            Add<ItemData>(item);
-            Add<Text>(Obj("Amount", item));
+            var item = ItemPrefab("ShopItem");
             var shop = Add<shopUI>(p, s => { s.shopContainer = container; s.slot = slot; s.defaultItem = item; });
             ButtonObj("CloseShop", p, shop.CloseShop);
             return p;

@@ -66,18 +66,12 @@ namespace UnityEngine
             }
         }
 
-        internal static object CopyPlainObject(object src) => CopyPlain(src, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), true);
-
-        static object CopyPlain(object src, Dictionary<object, object> map, bool includeObjectFields)
+        static object CopyPlain(object src, Dictionary<object, object> map)
         {
             var dst = RuntimeHelpers.GetUninitializedObject(src.GetType());
             map[src] = dst;
             for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
-            {
-                if (t == typeof(Object) && !includeObjectFields) continue;
                 foreach (var f in t.GetFields(Fields)) f.SetValue(dst, CloneValue(f.GetValue(src), map));
-            }
-            if (dst is Object o) o.destroyed = false;
             return dst;
         }
 
@@ -126,7 +120,7 @@ namespace UnityEngine
                 return boxed;
             }
             bool copyable = type.IsSerializable || type.Assembly == Stub || type.IsDefined(typeof(CompilerGeneratedAttribute), false);
-            return copyable ? CopyPlain(v, map, false) : v;
+            return copyable ? CopyPlain(v, map) : v;
         }
 
         static readonly Dictionary<Type, bool> refCache = new Dictionary<Type, bool>();

@@ -41,14 +41,7 @@ namespace UnityEngine
         static T Clone<T>(T original, Transform parent, (Vector3 pos, Quaternion rot)? place, bool worldStays) where T : Object
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original is GameObject g ? g : (original as Component)?.gameObject;
-            if (source == null)
-            {
-                // Plain assets (materials, sprites...) are copied field by field.
-                var copy = (T)Cloner.CopyPlainObject(original);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject source = original is GameObject g ? g : ((Component)(Object)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject clone = null;
             // Awake and OnEnable wait until the whole copy is placed and its fields are set.
