@@ -90,9 +90,9 @@ namespace Example
             EchoItems();
         }
 
-        static string[] lastItems = { "", "", "" };
+        static string[] lastItems = { "", "", "", "" };
 
-        /// <summary>The inventory (slot:title xamount, E when equipped), the tooltip and the item prompt, each when it changes.</summary>
+        /// <summary>The inventory (slot:title xamount, E when equipped), the tooltip, the item prompt and the panel (open / closed), each when it changes.</summary>
         static void EchoItems()
         {
             string items = "";
@@ -106,7 +106,8 @@ namespace Example
             {
                 items == "" ? "" : "inventory" + items,
                 ToolTip.tool == null ? "" : "tooltip \"" + ToolTip.tool.toolText.text.Replace("\n", " ") + "\"",
-                Prompt.pr == null ? "" : "prompt \"" + Prompt.pr.textString.text.Replace("\n", " ").Trim() + "\" [" + Prompt.pr.yesField.text + " / " + Prompt.pr.noField.text + "]"
+                Prompt.pr == null ? "" : "prompt \"" + Prompt.pr.textString.text.Replace("\n", " ").Trim() + "\" [" + Prompt.pr.yesField.text + " / " + Prompt.pr.noField.text + "]",
+                Inventory.inv == null ? "" : "inventory panel " + (Inventory.inv.GetComponent<Animator>().CurrentState == "inventoryOpen" ? "open" : "closed")
             };
             for (int k = 0; k < now.Length; k++)
                 if (now[k] != lastItems[k] && now[k] != "") Console.WriteLine("  " + now[k]);

@@ -529,7 +529,8 @@ namespace Example
             var meadow = Stage("Meadow", 40, 20);
             var forest = Stage("Forest", 30, 30);
             var hub = Stage("Dreamy Meadow", 20, 20);
-            var meadowItems = MeadowItems(slime);
+            var backpack = Backpack();
+            var meadowItems = MeadowItems(slime, backpack);
             var forestItems = ForestItems(slime);
             var hubItems = HubItems();
             var boss = Boss();
@@ -548,7 +549,7 @@ namespace Example
                 l.StageBounds = Prefab("StageBounds");
                 Box(l.StageBounds, 1, 1, true);
                 Add<CompositeCollider2D>(l.StageBounds);
-                l.backpackDrop = Backpack();
+                l.backpackDrop = backpack;
                 var templates = new[] { (meadow, meadowItems, 0), (forest, forestItems, 1) };
                 for (int i = 0; i < 7; i++)
                 {
@@ -632,9 +633,10 @@ namespace Example
         /// Stage 0's level objects, from the spawn at (2.5, -2.5): a coin 3 tiles right, an item 6
         /// right, the slime 12 right; a chest with the portal 4 down, the ghost (meeting it opens the
         /// hub's shop, event 6) 4 down and 4 right, the checkpoint
-        /// 4 down and 8 right, the exit 4 down and 16 right.
+        /// 4 down and 8 right, the exit 4 down and 16 right; the backpack Misha finds first 2 left and
+        /// 2 down.
         /// </summary>
-        static GameObject MeadowItems(GameObject slime)
+        static GameObject MeadowItems(GameObject slime, GameObject backpack)
         {
             var p = Prefab("MeadowItems", "levelItems");
             Coin(p, 5.5f, -2.5f);
@@ -655,6 +657,7 @@ namespace Example
             });
             Box(Obj("Checkpoint", p, "checkpoint", 10.5f, -6.5f), 1, 1, true);
             Box(Obj("Exit", p, "exit", 18.5f, -6.5f), 1, 1, true);
+            Place(backpack, p, 0.5f, -4.5f);
             return p;
         }
 

@@ -32,6 +32,7 @@ public class backpackFound : MonoBehaviour
         if(other.gameObject.tag == "Player")
         {
             gameEventManager.geMan.EventSetter(39, true);
+            gameEventManager.geMan.EventSetter(40, false);
             UIManager.uiMan.inventoryButton.GetComponentInChildren<UnityEngine.UI.Image>().sprite = UIManager.uiMan.backPackImages[0];
             sfxController.sfxCon.SwitchTrack(2, 0.73f);
             gameEventManager.geMan.pauseToggle = false;

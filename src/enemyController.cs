@@ -216,7 +216,8 @@ public class enemyController : MonoBehaviour
     {
         floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(242, 70, 7, 255);
         yield return new WaitForSeconds(.3f);
-        floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(199, 00, 00, 255);
+        if (floatingHealthBar != null)
+            floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(199, 00, 00, 255);
     }
 
     void UpdateSubscribers()

@@ -225,6 +225,7 @@ public class enemyHealthManager : MonoBehaviour {
     private IEnumerator HealthBarFlash() {
         floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(242, 70, 7, 255);
         yield return new WaitForSeconds(.3f);
-        floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(199, 0, 0, 255);
+        if (floatingHealthBar != null)
+            floatingHealthBar.fillRect.GetComponent<Image>().color = new Color32(199, 0, 0, 255);
     }
 }

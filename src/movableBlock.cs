@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Parent of a push block's side sensors (blockDirectionDetection). It records, per sensor, whether
+/// A push block with side sensors (blockDirectionDetection). It records, per sensor, whether
 /// something blocks that side: triggers 1 and 4 on the vertical axis, 2 and 3 on the horizontal.
+/// The block's own moving and blockMoved are pushBlock's.
 /// </summary>
-public class movableBlock : MonoBehaviour
+public class movableBlock : pushBlock
 {
-    public bool blockMoved;
     private bool[] verticalBlocked = new bool[5];
     private bool[] horizontalBlocked = new bool[5];
 

@@ -27,18 +27,17 @@ public class playerAttack : MonoBehaviour
 
     private IEnumerator OnCompleteAttackAnimation()
     {
-        // A long-shot bark leaves the coroutine at once, so attacking stays set and this object is
-        // not destroyed here.
+        while (anim.GetCurrentAnimatorStateInfo(0).IsName("bark"))
+        {
+            yield return null;
+        }
+
+        // Cleared before the after-effect delay, so the next attack can start during that 0.2
+        // s wait.
+        playerController.pCon.attacking = null;
+        // A long-shot bark's object is not destroyed here.
         if (playerAttackTypes.pat.attack != BarkType.longShot)
         {
-            while (anim.GetCurrentAnimatorStateInfo(0).IsName("bark"))
-            {
-                yield return null;
-            }
-
-            // Cleared before the after-effect delay, so the next attack can start during that 0.2
-            // s wait.
-            playerController.pCon.attacking = null;
             if (afterEffect != null)
             {
                 yield return new WaitForSeconds(0.2f);
@@ -49,10 +48,6 @@ public class playerAttack : MonoBehaviour
             // line throws.
             Destroy(gameObject.transform.parent.gameObject);
             Destroy(gameObject);
-        }
-        else
-        {
-            yield break;
         }
     }
 

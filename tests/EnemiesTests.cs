@@ -145,6 +145,7 @@ public class EnemiesTests : GameTest
         Assert.Equal(xp + 113, XP);
         // Seed 3: the drop die shows 1, a health pickup.
         Assert.Equal((1, 0, 0), (Count("HealthPickUp(Clone)"), Count("Coin(Clone)"), Count("ItemPickup(Clone)")));
+        NoErrors();
     }
 
     [Fact]
@@ -193,6 +194,7 @@ public class EnemiesTests : GameTest
         Assert.True(m == null);
         Run(1f);
         Assert.Equal((xp + 40, coins + 3), (XP, Coins)); // seed 2: the coin die shows 3
+        NoErrors();
     }
 
     [Fact]
@@ -205,15 +207,17 @@ public class EnemiesTests : GameTest
             var b = Put(g, "Frog King", 1.5f, 0, "enemy");
             Scenes.Box(b, 2, 2);
             Scenes.Add<SpriteRenderer>(Scenes.Obj("KingSprite", b));
-            Scenes.Add<enemyHealthManager>(b, h => { h.enemyMaxHealth = 300; h.isBoss = true; });
+            Scenes.Add<enemyHealthManager>(b, h => { h.enemyMaxHealth = 20; h.isBoss = true; });
             shell = Scenes.Obj("Shell", g);
             Scenes.Add<enemyHealthManager>(Body(shell, "Claw", -1.5f), h => { h.enemyMaxHealth = 10; h.isSubObject = true; });
         });
         Bark();
         var bar = GameObject.Find("BossHPBar(Clone)");
         Assert.Equal("Frog King", bar.transform.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.Equal(300 - BarkDamage, bar.GetComponentInChildren<Slider>().value);
+        Assert.Equal(20 - BarkDamage, bar.GetComponentInChildren<Slider>().value);
         Assert.True(shell == null);
+        BarkUntil(() => bar == null);
+        Run(0.4f); // the killing hit's bar flash ends after the bar is gone
         NoErrors();
     }
 

@@ -95,12 +95,11 @@ public class ItemsTests : GameTest
         Host.Click("InventoryButton");
         Assert.Equal("inventoryClosed", anim.CurrentState);
 
-        GameObject pack = null;
-        Engine.Build(() => pack = Object.Instantiate(levelManager.levelMan.backpackDrop, new Vector3(2.5f, -4.5f, 0), Quaternion.identity));
-        Run(0.1f);
+        var pack = Host.Find("Backpack"); // stage 0's, 2 left and 2 down
         Assert.Equal("backpackDropped", icon.sprite.name);
         var dialog = pack.transform.Find("BackpackDialog").gameObject;
         var cta = pack.transform.Find("InventoryCallToAction").gameObject;
+        Walk("a", 0.4f);
         Walk("s", 0.4f);
         Assert.True(Event(39));
         Assert.Equal("backpackFound", icon.sprite.name);
@@ -123,9 +122,18 @@ public class ItemsTests : GameTest
         Run(0.02f);
         Assert.Equal("inventoryClose", anim.CurrentState);
         Assert.Null(Object.FindObjectOfType<ToolTip>());
-        gameEventManager.geMan.EventSetter(40);
+
+        Walk("d", 0.4f);
+        Hp.PlayerDamaged(10000); // a death drops the backpack: the panel stays shut until it is found
+        Run(5.2f);
         Host.Click("InventoryButton");
         Assert.Equal("inventoryClose", anim.CurrentState);
+        Input.Press("space");
+        Run(4f); // main reloads onto the dropped backpack
+        Assert.False(Event(40));
+        CloseDialogue();
+        Host.Click("InventoryButton");
+        Assert.Equal("inventoryOpen", Inv.GetComponent<Animator>().CurrentState);
         NoErrors();
     }
 

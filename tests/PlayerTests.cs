@@ -94,6 +94,15 @@ public class PlayerTests : GameTest
         Run(0.1f);
         Assert.Equal(broken + 1, statTracker.st.objDestroyed);
         Assert.Single(GameObject.FindGameObjectsWithTag("destroyMe"));
+
+        Run(0.3f);
+        playerAttackTypes.pat.PlayerAttackSelector(BarkType.longShot);
+        Press("z");
+        Run(0.4f);
+        Assert.NotNull(Pc.transform.Find("Long Shot(Clone)"));
+        playerAttackTypes.pat.PlayerAttackSelector(BarkType.bark);
+        Press("z");
+        Assert.NotNull(Pc.transform.Find("Bark(Clone)"));
         NoErrors();
     }
 

@@ -152,8 +152,10 @@ public class SavesTests : GameTest
         Input.Press("space");
         Run(2.6f);                                         // firstDeath, then main reloads the save
         var button = UIManager.uiMan.inventoryButton.GetComponentInChildren<Image>();
-        Assert.True(GameObject.Find("Backpack(Clone)").transform.position == new Vector3(5.5f, -2.5f));
+        var pack = GameObject.Find("Backpack(Clone)");
+        Assert.True(pack.transform.position == new Vector3(5.5f, -2.5f));
         Assert.Same(UIManager.uiMan.backPackImages[1], button.sprite);
+        pack.transform.position += new Vector3(0, -10, 0); // left unfound: Misha's place is restored onto it
 
         levelManager.levelMan.StageSelector(1);
         Run(2f);

@@ -409,8 +409,7 @@ public class StoryTests : GameTest
         {
             block = Obj("Block", 2.5f, 1.5f, 1, false);
             Scenes.Box(block, 1.3f, 1.3f, true);
-            Scenes.Add<pushBlock>(block, p => p.resetVfx = Scenes.Effect("ResetVFX"));
-            Scenes.Add<movableBlock>(block);
+            Scenes.Add<movableBlock>(block, p => p.resetVfx = Scenes.Effect("ResetVFX"));
             var sides = new[] { (1, 0f, 1f), (4, 0f, -1f), (2, -1f, 0f), (3, 1f, 0f) };
             foreach (var (n, x, y) in sides)
                 Scenes.Add<blockDirectionDetection>(Obj("Side" + n, x, y, 0.6f, true, block), d => d.trigger = n);
@@ -435,6 +434,10 @@ public class StoryTests : GameTest
         Run(1.2f);
         Assert.Equal(new Vector3(2.5f, 2.5f, 0), block.transform.position);
         Assert.True(block.GetComponent<pushBlock>().blockMoved);
+        int seen = Log.Count;
+        rock.transform.position = new Vector3(2.5f, 3.5f, 0); // against the moved block's side 1
+        Run(0.1f);
+        Assert.DoesNotContain(Log.Skip(seen), l => l.StartsWith("Block: side"));
 
         Walk("a", 0.4f);
         Assert.Equal("down", reset.GetComponent<SpriteRenderer>().sprite.name);
