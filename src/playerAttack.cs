@@ -27,6 +27,7 @@ public class playerAttack : MonoBehaviour
 
     private IEnumerator OnCompleteAttackAnimation()
     {
+        var barkType = playerAttackTypes.pat.attack;
         while (anim.GetCurrentAnimatorStateInfo(0).IsName("bark"))
         {
             yield return null;
@@ -36,7 +37,7 @@ public class playerAttack : MonoBehaviour
         // s wait.
         playerController.pCon.attacking = null;
         // A long-shot bark's object is not destroyed here.
-        if (playerAttackTypes.pat.attack != BarkType.longShot)
+        if (barkType != BarkType.longShot)
         {
             if (afterEffect != null)
             {
