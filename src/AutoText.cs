@@ -41,7 +41,7 @@ public class AutoText : MonoBehaviour
         {
             currentlyDisplayingText = 0;           
             Destroy(gameObject);
-            
+            yield break;
         }
         StartCoroutine(AnimateText());
        

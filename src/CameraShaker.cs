@@ -48,8 +48,8 @@ public class CameraShaker : MonoBehaviour
             }
             cam.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain = 0;
             cam.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_FrequencyGain = 0;
-            Shaker = null;
             yield return null;
         }
+        Shaker = null;
     }
 }

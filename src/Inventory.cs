@@ -195,6 +195,8 @@ public class Inventory : MonoBehaviour
                         playerHealthController.hp.playerCurrentHealth -= itemToEquip.Vitality;
                     }
                 }
+                // Only the first copy is toggled, the one EquipmentCheck reads.
+                break;
             }
         }
     }

@@ -101,7 +101,7 @@ public static class SaveSystem
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             Player loadedPlayer = formatter.Deserialize(stream) as Player;
             Scene thisScene = SceneManager.GetActiveScene();
@@ -194,7 +194,7 @@ public static class SaveSystem
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
             PlayerDeathInfo pd = formatter.Deserialize(stream) as PlayerDeathInfo;
             stream.Close();
             return pd;
@@ -234,7 +234,7 @@ public static class SaveSystem
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             Settings loadedSettings = formatter.Deserialize(stream) as Settings;
             stream.Close();

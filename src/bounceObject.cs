@@ -18,9 +18,9 @@ public class bounceObject : MonoBehaviour
         {
             timer = 1f;
         }
-        // Only the rigidbody is frozen. The transform update below still moves the object, so this
-        // stops collisions from pushing it.
-        if (xDir > 0)
+        // Only the rigidbody is frozen, on the axis across its path. The transform update below
+        // still moves the object, so this stops collisions from pushing it off its path.
+        if (xDir == 0)
         {
             GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezeRotation;
         }

@@ -13,7 +13,7 @@ public class boyController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Only the sizes of delta are compared; its sign is not used.
+        // The sizes of delta pick the axis; the direction comes from the coordinates.
         Vector3 delta = lastTransform - transform.localPosition;
         if(Mathf.Abs(delta.x) == 0 && Mathf.Abs(delta.y) == 0)
         {
@@ -25,13 +25,12 @@ public class boyController : MonoBehaviour
             if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
             {
 
-                // Direction is judged by the absolute coordinate growing, so it flips across the
-                // parent's origin: x going from -2 to -3 gives +1.
-                if (Mathf.Abs(transform.localPosition.x) > Mathf.Abs(lastTransform.x))
+                // Right gives +1 and left -1, on either side of the parent's origin.
+                if (transform.localPosition.x > lastTransform.x)
                 {
                     anim.SetFloat("input_x", 1);
                 }
-                else if (Mathf.Abs(transform.localPosition.x) < Mathf.Abs(lastTransform.x))
+                else if (transform.localPosition.x < lastTransform.x)
                 {
                     anim.SetFloat("input_x", -1);
                 }
@@ -39,12 +38,12 @@ public class boyController : MonoBehaviour
             }
             else
             {
-                if (Mathf.Abs(transform.localPosition.y) > Mathf.Abs(lastTransform.y))
+                if (transform.localPosition.y < lastTransform.y)
                 {
-                    // A growing |y| maps to -1.
+                    // Down maps to -1.
                     anim.SetFloat("input_y", -1);
                 }
-                else if (Mathf.Abs(transform.localPosition.y) < Mathf.Abs(lastTransform.y))
+                else if (transform.localPosition.y > lastTransform.y)
                 {
                     anim.SetFloat("input_y", 1);
                 }

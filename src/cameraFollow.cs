@@ -37,11 +37,13 @@ public class cameraFollow : MonoBehaviour
 
     void Update ()
     {
+        pos = target.position;
         pos.x = Mathf.Clamp(pos.x, leftBound, rightBound);
         pos.y = Mathf.Clamp(pos.y, bottomBound, topBound);
 
         // This will keep the camera at a constant z of -10 so you can see your sprites
         pos.z = -10;
+        transform.position = pos;
     }
     public void CameraBoundsUpdate()
     {

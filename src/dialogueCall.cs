@@ -97,7 +97,7 @@ public class dialogueCall : MonoBehaviour {
             if (!findClue && !dialogueManager.dman.dialogueActive) {
                 TextDisplay(other);
             }
-            else {
+            else if (!dialogueManager.dman.dialogueActive) {
                 if (SettingsManager.sm.CheckSettings(SettingType.vibration)) {
                     Handheld.Vibrate();
                 }

@@ -57,6 +57,11 @@ public class enemyController : MonoBehaviour
 
     public void HurtEnemy(int damageToGive)
     {
+        // A dead enemy waiting to be removed takes no more hits.
+        if (enemy.currentState == State.dead)
+        {
+            return;
+        }
         // Normal enemies get their bar on first hit; elites already got one in EnemySetup.
         if (floatingHealthBar == null)
         {

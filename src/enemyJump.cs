@@ -50,6 +50,8 @@ public class enemyJump : MonoBehaviour {
                 jumpTimer = -2;
                 anim.SetBool("jumping", true);
                 isJumping = true;
+                sfx.clip = sfxList[0];
+                sfx.Play();
                 bodyCollision.enabled = false;
                 // The apex is only chosen when still at the take-off point, so the arc goes up 5
                 // units above the target, then down onto it.
@@ -62,8 +64,6 @@ public class enemyJump : MonoBehaviour {
             // Movement uses exact position equality; MoveTowards lands on the goal exactly, which
             // makes these checks work.
             if (transform.position != jumpAim) {
-                sfx.clip = sfxList[0];
-                sfx.Play();
                 transform.position = Vector3.MoveTowards(transform.position, jumpAim, Time.deltaTime * speed);
             }
 
@@ -126,6 +126,6 @@ public class enemyJump : MonoBehaviour {
         }
     }
     private void OnDisable() {
-        FindObjectOfType<CameraMultiLookAt>().TargetControl(gameObject, false);
+        FindObjectOfType<CameraMultiLookAt>()?.TargetControl(gameObject, false);
     }
 }

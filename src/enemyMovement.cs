@@ -261,8 +261,9 @@ public class enemyMovement : MonoBehaviour {
 
     public void enemyKnockBack() {
         knockedBack = true;
-        // Each knockback cuts speed by 0.8; SpeedReset restores the configured speed 0.6 s later.
-        if (moveSpeed >= .2f) {
+        // Each knockback cuts speed by 0.8 while that leaves it above 0; SpeedReset restores the
+        // configured speed 0.6 s later.
+        if (moveSpeed > .8f) {
             moveSpeed -= .8f;
         } else if (moveSpeed <= 0) {
             moveSpeed = .2f;

@@ -216,7 +216,7 @@ public class gameEventManager : MonoBehaviour
         instancedNumbers.GetComponent<floatingNumbers>().damageNumber = xpToGive;
         instancedNumbers.GetComponent<floatingNumbers>().optionalText = "xp";
 
-        instancedNumbers.GetComponent<floatingNumbers>().displayNumber.color = new Color(255,206,0);
+        instancedNumbers.GetComponent<floatingNumbers>().displayNumber.color = new Color32(255,206,0,255);
     }
 
     /// <summary>
@@ -362,6 +362,8 @@ public class gameEventManager : MonoBehaviour
             if (SceneManager.GetActiveScene().name != "main")
             {
                 SceneManager.LoadScene("main");
+                // A load from another scene starts a new session: the flags of the last one go.
+                System.Array.Clear(savedEventTriggers, 0, savedEventTriggers.Length);
             }
             levelManager.willLoadSoon = true;
             // Waits for levelManager to clear the flag, signalling the scene is ready to receive
@@ -384,7 +386,8 @@ public class gameEventManager : MonoBehaviour
             // is ignored.
             string[] tempTriggerArray = tempTriggerString.Split("*".ToCharArray());
 
-            // Only true flags are set; flags already on in memory are not cleared here.
+            // Only true flags are set; flags set in this session before a reload in main (a death,
+            // the first death's dash) stay on.
             for (int j = 0; j < tempTriggerArray.Length; j++)
             {
                 if (tempTriggerArray[j] == "t")

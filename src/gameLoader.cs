@@ -51,10 +51,10 @@ public class gameLoader : MonoBehaviour
     /// </summary>
     public void NewGame()
     {
+        startingGame = true;
         if (!optionPanel)
         {
             AnalyticsEvent.GameStart();
-            startingGame = true;
             gameEventManager.geMan.WipeProgress();
         }
         GameObject gameLoader = Instantiate(transistion);

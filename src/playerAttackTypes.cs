@@ -34,9 +34,7 @@ public class playerAttackTypes : MonoBehaviour
 
     public void PlayerAttackSelector(BarkType barkType)
     {
-        // attack is set before the unlock checks, so a locked type is still selected. Only the
-        // icon highlight is skipped.
-        attack = barkType;
+        // A locked type is not selected; the icon of the previous type is dimmed.
         sfxController.sfxCon.SwitchTrack(2, 0.73f, 0);
         if (!gameEventManager.geMan.EventChecker(3) && barkType == BarkType.fire)
         {
@@ -48,7 +46,8 @@ public class playerAttackTypes : MonoBehaviour
             return;
         }
 
-        attackSprite[(int) barkType].color = new Color32(111, 111, 111, 255);
+        attackSprite[(int) attack].color = new Color32(111, 111, 111, 255);
+        attack = barkType;
         attackSprite[(int) barkType].color = new Color32(255, 255, 255, 255);
     }
 

@@ -66,8 +66,7 @@ public class playerInfo : MonoBehaviour
             }
             else
             {
-                // The status message is shown once per hungry spell only, as nothing here clears
-                // the flag again.
+                // The status message is shown once per hungry spell; ResetHunger clears the flag.
                 if (hungerAnnouncement == false)
                 {
                     hungerAnnouncement = true;
@@ -99,6 +98,7 @@ public class playerInfo : MonoBehaviour
     {
         player.currentHunger = player.maxHunger;
         player.status = PlayerStatus.normal;
+        hungerAnnouncement = false;
     }
 
     #endregion

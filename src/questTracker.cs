@@ -36,6 +36,7 @@ public class questTracker : MonoBehaviour
     public GameObject clonedUI;
 
     int itemID;
+    bool rewardGiven;
 
     void Start()
     {
@@ -102,8 +103,10 @@ public class questTracker : MonoBehaviour
         yield return new WaitWhile(() => dialogueManager.dman.dialogueActive == true);
 
         //Once the player completes the quest, they will talk to NPC again and receive rewards
-        if (gameEventManager.geMan.EventChecker(questCompletedEventID) == true)
+        // A re-entry during the exit starts no second reward.
+        if (gameEventManager.geMan.EventChecker(questCompletedEventID) == true && !rewardGiven)
         {
+            rewardGiven = true;
             anim.Play("ghostExit");
             yield return new WaitForSeconds(1f);
             // Saved after the completed flag is set, so the quest giver is removed on later loads.

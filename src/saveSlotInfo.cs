@@ -26,6 +26,7 @@ public class saveSlotInfo : MonoBehaviour
         if (player != null)
         {
             activeSave.SetActive(true);
+            inactiveSlot.SetActive(false);
             hp.text = string.Empty + player.maxHp;
             level.text = string.Empty + player.level;
             coin.text = string.Empty + player.coins;
@@ -34,6 +35,7 @@ public class saveSlotInfo : MonoBehaviour
         else
         {
             inactiveSlot.SetActive(true);
+            activeSave.SetActive(false);
         }
     }
 

@@ -19,15 +19,15 @@ public class screenFader : MonoBehaviour
     {
         //Play the animation
         anim.SetTrigger("fadeIn");
-        //wait for the time length of the animation and its normalized time to play
-        yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length + anim.GetCurrentAnimatorStateInfo(0).normalizedTime);
+        //wait for the time length of the animation to play
+        yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length);
     }
 
     public IEnumerator FadeToBlack()
     {
         //Play the animation
         anim.SetTrigger("fadeOut");
-        //wait for the time length of the animation and its normalized time to play
-        yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length + anim.GetCurrentAnimatorStateInfo(0).normalizedTime);
+        //wait for the time length of the animation to play
+        yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length);
     }
 }

@@ -96,7 +96,7 @@ public class shopUI : MonoBehaviour
             UIManager.uiMan.statusValue.text = "Purchased " + item.Title + "!";
             if (item.ID == 3) {
                 gameEventManager.geMan.EventSetter(5, true);
-               
+                Destroy(shopInv[id.IndexOf(3)]);
             }
             
             gameEventManager.geMan.Save();

@@ -48,18 +48,20 @@ public class snakeMonster : MonoBehaviour {
             }
 
             if (moveTimer <= 0) {
+                for (int i = bodyParts.Count - 1; i >= 0; i--) {
+                    if (bodyParts[i] == null) {
+                        // Destroyed pieces are dropped before any piece is used, and the new last
+                        // piece becomes the tail.
+                        bodyParts.RemoveAt(i);
+                        bodyMove.RemoveAt(i);
+                        bodyParts[bodyParts.Count - 1].GetComponent<SpriteRenderer>().sprite = tail;
+                    }
+                }
                 if (isMoving) {
                     // A move ends when the last piece reaches its goal.
                     if (bodyParts[bodyParts.Count - 1].transform.position != bodyMove[bodyParts.Count - 1]) {
                         transform.position = Vector3.MoveTowards(transform.position, nextMove, Time.deltaTime * speed);
                         for (int i = 0; i < bodyParts.Count; i++) {
-                            if (bodyParts[i] == null) {
-                                // Destroyed pieces are dropped and the new last piece becomes the
-                                // tail.
-                                bodyParts.RemoveAt(i);
-                                bodyMove.RemoveAt(i);
-                                bodyParts[bodyParts.Count - 1].GetComponent<SpriteRenderer>().sprite = tail;
-                            }
                             bodyParts[i].transform.position = Vector3.MoveTowards(bodyParts[i].transform.position, bodyMove[i], Time.deltaTime * speed);
                         }
                     } else {

@@ -53,7 +53,7 @@ public class statTracker : MonoBehaviour{
 			// The binder limits deserialization to the PlayerStats type; any other type in the
 			// file throws.
 			bf.Binder = new PlayerStatsBinder();
-			FileStream file = File.Open(SaveSystem.GetPlayerStatsPath(), FileMode.Open);
+			using FileStream file = File.Open(SaveSystem.GetPlayerStatsPath(), FileMode.Open);
 
 			PlayerStats pStats = (PlayerStats)bf.Deserialize(file);
 
@@ -124,7 +124,8 @@ public class statTracker : MonoBehaviour{
 		pStats.enemiesKilled = 0;
 		pStats.deaths = 0;
 		pStats.objDestroyed = 0;
-		pStats.coinsCollected = 0;
+		pStats.coinsCollected = coinCollected;
+		pStats.musicOn = volumeMuted;
 		this.killCount = pStats.enemiesKilled;
 		this.deathCount = pStats.deaths;
 		this.objDestroyed = pStats.objDestroyed;

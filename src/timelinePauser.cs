@@ -10,8 +10,7 @@ public class timelinePauser : MonoBehaviour {
 	}
 
 	void Update () {
-		// Only the resume branch checks pd for null.
-		if (gameEventManager.geMan.pauseToggle == true) {
+		if (gameEventManager.geMan.pauseToggle == true && pd != null) {
 			//pauses specifically playing objects
 			pd.playableGraph.GetRootPlayable(0).SetSpeed(0);
 		}

@@ -22,7 +22,7 @@ public class triggerActivated : MonoBehaviour
             
             //create visual cue/effect
             if (triggerActivatedVFX != null) {
-                Instantiate(triggerActivatedVFX, gameObject.transform.position, Quaternion.Euler(Vector3.zero), gameObject.transform);
+                Instantiate(triggerActivatedVFX, gameObject.transform.position, Quaternion.Euler(Vector3.zero), destroyObject ? null : gameObject.transform);
             }
             if (destroyObject)
             {
@@ -32,7 +32,7 @@ public class triggerActivated : MonoBehaviour
         } else {
             //create visual cue/effect
             if (triggerActivatedVFX != null) {
-                Instantiate(triggerActivatedVFX, gameObject.transform.position, Quaternion.Euler(Vector3.zero), gameObject.transform);
+                Instantiate(triggerActivatedVFX, gameObject.transform.position, Quaternion.Euler(Vector3.zero), destroyObject ? null : gameObject.transform);
             }
             if (destroyObject)
             {

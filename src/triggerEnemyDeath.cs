@@ -55,7 +55,9 @@ public class triggerEnemyDeath : MonoBehaviour
                         enemies.Add(other.gameObject);
                     }
             }
-            
+            else {
+                enemies.Add(other.gameObject);
+            }
             }
             else{
                     enemies.Add(other.gameObject);

@@ -77,6 +77,7 @@ public class triggerStep : MonoBehaviour
         gameEventManager.geMan.PauseEverything();
     }
        triggerActive = true;
+       pauseTimer = 1.5f;
         // Runs if no item is needed, the item is held, or the event was already done.
         if (itemActivatedTrigger == false || (Inventory.inv.CheckIfItemIsInInventory(item) == true && itemActivatedTrigger == true) || gameEventManager.geMan.EventChecker(eventTriggerID) == true ) {
 

@@ -20,10 +20,13 @@ public class volumeManager : MonoBehaviour
         else if (vman != this)
         {
             Destroy(gameObject);
+            return;
         }
-        // Only volumeLevels present at this Start receive later volume changes.
+        // Only volumeLevels present at this Start receive later volume changes; destroyed ones
+        // are skipped.
         audioObjects = FindObjectsOfType<volumeLevels>();
-        if(statTracker.st.volumeMuted){
+        // A level already at 0 is muted; muting it again would unmute it.
+        if(statTracker.st.volumeMuted && currentVolumeLevel != 0){
             MuteGlobalVolume();
         }
         SetGlobalVolume();
@@ -64,7 +67,10 @@ public class volumeManager : MonoBehaviour
         }
         for (int i = 0; i < audioObjects.Length; i++)
         {
-            audioObjects[i].SetAudioLevel(currentVolumeLevel);
+            if (audioObjects[i] != null)
+            {
+                audioObjects[i].SetAudioLevel(currentVolumeLevel);
+            }
         }
     }
 
@@ -84,7 +90,10 @@ public class volumeManager : MonoBehaviour
         }
         for (int i = 0; i < audioObjects.Length; i++)
         {
-            audioObjects[i].SetAudioLevel(currentVolumeLevel);
+            if (audioObjects[i] != null)
+            {
+                audioObjects[i].SetAudioLevel(currentVolumeLevel);
+            }
         }
 
     }

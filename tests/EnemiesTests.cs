@@ -358,6 +358,10 @@ public class EnemiesTests : GameTest
         Player.transform.position += new Vector3(-2, 1, 0);
         Assert.InRange(Until(() => boss.isJumping), 1.45f, 1.55f);
         Assert.False(boss.bodyCollision.enabled);
+        var sound = boss.GetComponent<AudioSource>();
+        Assert.Equal("jump", sound.clip.name);
+        Until(() => !sound.isPlaying);                     // played once, not restarted each frame
+        Assert.True(boss.isJumping);
         Until(() => !boss.isJumping);
         Assert.Equal(spot, boss.transform.position);
         Assert.True(boss.bodyCollision.enabled && !mark.activeSelf && mark.transform.parent == boss.transform);
@@ -481,6 +485,10 @@ public class EnemiesTests : GameTest
         d = h1 + d / d.magnitude;
         Group(g => Scenes.Box(Scenes.Obj("Rock", g, null, d.x, d.y), 0.2f, 0.2f));
         Assert.InRange(Until(() => head.transform.position == h1), 0.05f, 0.2f);
+        Object.Destroy(body[2].gameObject);                // the tail dies
+        Until(() => head.transform.position != h1);
+        Run(1f);
+        Assert.Equal("tail", body[1].GetComponent<SpriteRenderer>().sprite.name);
         NoErrors();
     }
 
@@ -557,6 +565,7 @@ public class EnemiesTests : GameTest
         var t = ball.transform;
         int hp = Hp;
         Assert.Equal(11f * 0.02f, Step(t), 4);
+        Assert.Equal(RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation, ball.GetComponent<Rigidbody2D>().constraints);
         Until(() => ball.xDir < 0);
         Assert.Equal(hp - (16 - Armor), Hp);
         Assert.Equal(11f * 0.02f, Step(t), 4); // back without a pause

@@ -60,6 +60,7 @@ public class ItemsTests : GameTest
     public void J28_AddStacksAndFillsRemoveClearsEquipTogglesTheBonuses()
     {
         NewGame();
+        var stats = playerStats.pStats;
         Inv.AddItem(1);
         Assert.Equal((2, "2"), (Data(1).amount, Label(1)));
         Assert.Equal(-1, Inv.items[2].ID);
@@ -68,13 +69,20 @@ public class ItemsTests : GameTest
         Run(0.02f);
         Assert.Equal(-1, Inv.items[1].ID);
         Assert.Null(Data(1));
+        Inv.AddItem(8);                                    // two Bandanas: equipping marks the first
+        Inv.AddItem(8);
+        Inv.EquipItem(8);
+        Assert.Equal(("E", "", 3), (Label(1), Label(2), stats.armor));
+        Inv.EquipItem(8);
+        Inv.RemoveItem(8);
+        Inv.RemoveItem(8);
+        Run(0.02f);
 
         foreach (int id in new[] { 2, 3, 5, 8, 9, 10, 12, 14, 15, 16, 17 }) Inv.AddItem(id);
         Inv.AddItem(13);
         Assert.DoesNotContain(Inv.items, i => i.ID == 13 || i.ID == -1);
         Assert.Equal(12, Object.FindObjectsOfType<ItemData>().Length);
 
-        var stats = playerStats.pStats;
         Assert.Equal(("E", 1, 1, 99, 99), (Label(0), stats.armor, stats.damageBonus, Hp.playerMaxHealth, Hp.playerCurrentHealth));
         Inv.EquipItem(0);
         Assert.Equal(("", 0, 0, 94, 94), (Label(0), stats.armor, stats.damageBonus, Hp.playerMaxHealth, Hp.playerCurrentHealth));

@@ -96,6 +96,9 @@ public class PlayerTests : GameTest
         Assert.Single(GameObject.FindGameObjectsWithTag("destroyMe"));
 
         Run(0.3f);
+        playerAttackTypes.pat.PlayerAttackSelector(BarkType.longShot);    // not learned yet
+        Assert.Equal(BarkType.bark, playerAttackTypes.pat.attack);
+        Ge.EventSetter(4);
         playerAttackTypes.pat.PlayerAttackSelector(BarkType.longShot);
         Press("z");
         Run(0.4f);

@@ -167,6 +167,14 @@ public class PresentationTests : GameTest
     [Fact]
     public void J63_FadesCoverTheScreenLoadTheirSceneOrFadeBackAndLoaderMoves()
     {
+        var idle = Make<screenFader>("Idle", 0, 0, f => Scenes.Add<Animator>(f.gameObject));
+        bool faded = false;
+        System.Collections.IEnumerator Fade() { yield return idle.StartCoroutine(idle.FadeToClear()); faded = true; }
+        Run(3f);                                           // its 1 s idle state has looped three times
+        idle.StartCoroutine(Fade());
+        Run(1.1f);
+        Assert.True(faded);
+
         var show = Scenes.Inactive(Scenes.Obj("AfterFade"));
         var back = Make<fadeToBlack>("FadeBack", 0, 0, f => { Scenes.Add<Image>(f.gameObject); f.speed = 0.02f; f.faded = true; f.activateAfterFade = show; });
         var image = back.GetComponent<Image>();
@@ -319,7 +327,10 @@ public class PresentationTests : GameTest
         Assert.Equal((true, 1f, 0f), (boy.GetBool("isWalking"), boy.GetFloat("input_x"), boy.GetFloat("input_y")));
         boy.transform.position = new Vector3(3, 1, 0);
         Engine.Frame();
-        Assert.Equal((0f, 1f), (boy.GetFloat("input_x"), boy.GetFloat("input_y")));
+        Assert.Equal((0f, -1f), (boy.GetFloat("input_x"), boy.GetFloat("input_y")));
+        boy.transform.position = new Vector3(-4, 1, 0);     // left, past the origin
+        Engine.Frame();
+        Assert.Equal(-1f, boy.GetFloat("input_x"));
 
         Engine.Build(() =>
         {
@@ -335,17 +346,20 @@ public class PresentationTests : GameTest
         Host.Click("MenuButton");
         Assert.False(buttonRelay.menuOpen);
 
-        var mask = Make<invertedMask>("Mask", 0, 0);
+        var shared = new Material((Shader)null);             // a material other graphics share
+        var mask = Make<invertedMask>("Mask", 0, 0, m => m.material = shared);
         Assert.Equal((int)UnityEngine.Rendering.CompareFunction.NotEqual, mask.materialForRendering.GetInt("_StencilComp"));
+        Assert.Equal(0, shared.GetInt("_StencilComp"));
 
-        // cameraFollow keeps its clamped point private (it never moves the camera): read it back.
-        var follow = Make<cameraFollow>("OldCam", 0, 0, f => { Scenes.Add<Camera>(f.gameObject); f.levelWidth = 40; f.levelHeight = 20; });
+        var target = Make<SpriteRenderer>("Target", 100, -100).transform;
+        var follow = Make<cameraFollow>("OldCam", 0, 0, f => { Scenes.Add<Camera>(f.gameObject); f.levelWidth = 40; f.levelHeight = 20; f.target = target; });
         Engine.Frame();
         follow.CameraBoundsUpdate();
-        var pos = typeof(cameraFollow).GetField("pos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        pos.SetValue(follow, new Vector3(100, -100, 0));
         Engine.Frame();
-        Assert.Equal(new Vector3(36, -13, -10), (Vector3)pos.GetValue(follow));
+        Assert.Equal(new Vector3(36, -13, -10), follow.transform.position);
+        target.position = new Vector3(20, -10, 0);
+        Engine.Frame();
+        Assert.Equal(new Vector3(20, -10, -10), follow.transform.position);
         NoErrors();
     }
 

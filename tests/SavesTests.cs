@@ -134,6 +134,13 @@ public class SavesTests : GameTest
         Assert.True(playerController.pCon.transform.position == new Vector3(2.5f, -2.5f));
         Run(0.5f);
         Assert.True(playerController.pCon.transform.position == new Vector3(2.5f, -4.5f));
+
+        gameEventManager.geMan.EventSetter(7);             // a flag of this session, never saved
+        SceneManager.LoadScene("titleScreen");
+        Run(0.1f);
+        Host.Click("Load1");
+        Run(2.5f);
+        Assert.True(gameEventManager.geMan.EventChecker(3) && !gameEventManager.geMan.EventChecker(7));
         NoErrors();
     }
 
@@ -199,6 +206,9 @@ public class SavesTests : GameTest
     {
         var sfx = sfxController.sfxCon.GetComponent<AudioSource>();
         var music = musicController.mcCon.GetComponent<AudioSource>();
+        Engine.Build(() => Scenes.Add<volumeManager>(Scenes.Obj("Copy"), v => v.currentVolumeLevel = 1f));
+        Run(0.02f);
+        Assert.Equal(0.34f, sfx.volume);                   // a later scene's copy changes nothing
         UnityEngine.Object.Destroy(volumeManager.vman.gameObject);
         Run(0.02f);
         Engine.Build(() =>                                 // a title scene whose manager holds level 1
@@ -222,6 +232,12 @@ public class SavesTests : GameTest
         Run(0.1f);
         Assert.True(statTracker.st.volumeMuted);
         Assert.Equal(0f, volumeManager.vman.currentVolumeLevel);
+        Assert.Equal(0f, sfxController.sfxCon.GetComponent<AudioSource>().volume);
+        UnityEngine.Object.Destroy(volumeManager.vman.gameObject);
+        Run(0.02f);
+        Engine.Build(() => Scenes.Add<volumeManager>(Scenes.Obj("VolumeManager")));   // starts at 0
+        Run(0.02f);
+        Assert.True(statTracker.st.volumeMuted);
         Assert.Equal(0f, sfxController.sfxCon.GetComponent<AudioSource>().volume);
     }
 

@@ -54,6 +54,11 @@ public class StoryTests : GameTest
         Run(0.4f);
         Input.Click(); Run(0.5f);
         Assert.Equal(("Misha", "Woof!"), (Dm.name.text, Dm.dText.text));
+        GameObject sign = null;                            // another talk trigger meanwhile
+        Engine.Build(() => sign = Talker("Sign", At.x, At.y, 1, null, "Keep out.").gameObject);
+        Run(0.1f);
+        Assert.Equal("Woof!", Dm.dText.text);
+        Object.Destroy(sign);
         Input.Click(); Run(0.5f);
         Input.Click(); Run(0.5f);
         Assert.True(Dm.dialogueActive && Paused);
@@ -189,8 +194,13 @@ public class StoryTests : GameTest
         Walk("s", 1f);
         Assert.Equal("You found them!", Dm.dText.text);
         Talk();
-        Walk("s", 0.4f);
-        Run(2f);
+        Walk("s", 0.4f);                                   // onto the ghost: it leaves
+        playerController.pCon.transform.position = Vector3.zero;   // out and back in meanwhile
+        Run(0.04f);
+        playerController.pCon.transform.position = q.transform.position;
+        Run(1.1f);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "DustBurst(Clone)");
+        Run(1f);
         Assert.True(q == null && q.clonedUI == null);
         Assert.True(GameObject.Find("RewardChest(Clone)").GetComponent<chestOpening>().giveCoins);
         Assert.Equal(1, Blowers());
@@ -345,7 +355,8 @@ public class StoryTests : GameTest
     {
         NewGame();
         GameObject zone = null, door = null, bridge = null;
-        enemyController a = null, b = null, c = null;
+        enemyController a = null, c = null;
+        enemyHealthManager b = null;
         Engine.Build(() =>
         {
             door = Scenes.Obj("Door");
@@ -355,7 +366,8 @@ public class StoryTests : GameTest
                 new TriggeredObject { activated = true, triggeredObject = door },
                 new TriggeredObject { triggeredObject = bridge }
             })).gameObject;
-            (a, b, c) = (Enemy(9, 9), Enemy(11, 11), Enemy(9, 11));
+            (a, c) = (Enemy(9, 9), Enemy(9, 11));
+            b = Scenes.Add<enemyHealthManager>(Scenes.Add<AudioSource>(Scenes.Add<SpriteRenderer>(Obj("Blob", 11, 11, 0.9f, false, null, "enemy")).gameObject).gameObject, h => h.enemyMaxHealth = 10);
         });
         Run(0.1f);
         Assert.Equal(3, zone.GetComponent<triggerEnemyDeath>().enemies.Count);
@@ -369,8 +381,7 @@ public class StoryTests : GameTest
         Run(1f);
         Assert.True(zone == null && !door.activeSelf && bridge.activeSelf);
         Assert.False(c == null);
-        // A killed enemyController's bar flash outlives its bar (enemies issue); nothing else may throw.
-        Assert.All(Engine.Errors, e => Assert.Contains("HealthBarFlash", e.StackTrace));
+        NoErrors();
     }
 
     [Fact]
