@@ -29,7 +29,7 @@ public class enemyBossFrog : MonoBehaviour {
         attackTimer = attackTimerResetValue;
         // Damage grows with stage: base 10 at stage 1 (level 2) becomes floor(10 * 2^1.13) = 21.
         float level = levelManager.levelMan.currentStage + 1;
-        damage = (int)Mathf.Floor((float)damage * Mathf.Pow(level, 1.13f));
+        damage = (int)Mathf.Floor(damage * Mathf.Pow(level, 1.13f));
         anim = GetComponentInChildren<Animator>();
         startTimer = timer;
         sfx = GetComponent<AudioSource>();

@@ -17,7 +17,7 @@ public class enemyDamageController : MonoBehaviour {
     private void Start() {
         levelMultiplier = levelManager.levelMan.currentStage + 1;
         // Example: 4 damage at stage 2 (multiplier 3) becomes floor(4 * 3^1.2) = 15.
-        enemyDamageAmount = (int)Mathf.Floor((float)enemyDamageAmount * Mathf.Pow(levelMultiplier, 1.2f));
+        enemyDamageAmount = (int)Mathf.Floor(enemyDamageAmount * Mathf.Pow(levelMultiplier, 1.2f));
     }
 
     private void OnCollisionEnter2D(Collision2D other) {

@@ -376,7 +376,7 @@ public class gameEventManager : MonoBehaviour
 
             savedStage = data.currentStage;
             levelManager.levelMan.StageSelector(data.currentStage);
-            Debug.Log("loading data: stage " + data.currentStage + " " + levelManager.levelMan.levels[(int)data.currentStage].tilePrefab.gameObject.name + ".");
+            Debug.Log("loading data: stage " + data.currentStage + " " + levelManager.levelMan.levels[data.currentStage].tilePrefab.gameObject.name + ".");
 
             tempTriggerString = data.savedTriggers;
 

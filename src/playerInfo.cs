@@ -84,8 +84,8 @@ public class playerInfo : MonoBehaviour
                 sfxController.sfxCon.SwitchTrack(19, 0.73f, 0f); //play hungry sound
             }
             //Once the player's hunger level is modified, we then update the slider to visually show the current hunger level
-            hungerbar.value = (float)player.currentHunger;
-            hungerbar.maxValue = (float)player.maxHunger;
+            hungerbar.value = player.currentHunger;
+            hungerbar.maxValue = player.maxHunger;
         }
     }
 
