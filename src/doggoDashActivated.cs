@@ -10,7 +10,7 @@ public class doggoDashActivated : MonoBehaviour {
     // Start is called before the first frame update
     private void Start() {
         gameEventManager.geMan.EventSetter(36, true);
-        GameObject x = Instantiate(gameEventManager.geMan.circleTransition);
+        Instantiate(gameEventManager.geMan.circleTransition);
         StartCoroutine(TimedLoadScene());
     }
 

@@ -70,8 +70,6 @@ public class enemyBossFrog : MonoBehaviour {
             // The attack countdown runs only while the boss is not paused.
             if (!pause) {
                 attackTimer -= Time.deltaTime;
-                Vector3 targetPosition = transform.position;
-                targetPosition += xDir;
             }
             else {
                 timer -= Time.deltaTime;

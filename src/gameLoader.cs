@@ -43,7 +43,7 @@ public class gameLoader : MonoBehaviour
         yield return new WaitForSeconds(1f);
         gameEventManager.geMan.savedStage = 0;
         SceneManager.LoadScene(sceneName);
-        GameObject cloner = Instantiate(transistion);
+        Instantiate(transistion);
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class loader : MonoBehaviour
     {
         thisCamera = GetComponent<Camera>();
         screenFader sFade = GameObject.FindGameObjectWithTag("fader").GetComponent<screenFader>();
-        StartCoroutine(sFade.GetComponent<screenFader>().FadeToBlack());
+        StartCoroutine(sFade.FadeToBlack());
 
         // Lerp with t = 1 returns moveTo exactly, so the target and the camera jump there in one
         // step.

@@ -79,8 +79,7 @@ public class playerAttack : MonoBehaviour
             Instantiate(gameEventManager.geMan.dustBurst, other.transform.position, Quaternion.Euler(Vector3.zero));
             statTracker.st.DestroyedObjects();
             sfxController.sfxCon.SwitchTrack(5, 0.73f, 0);
-            int random = 3;
-            switch (Random.Range(random, 6)) //given that objects are destroyed, do something
+            switch (Random.Range(3, 6)) //given that objects are destroyed, do something
             {
                 //heal amount
                 case 0:
