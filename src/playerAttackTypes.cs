@@ -23,12 +23,12 @@ public class playerAttackTypes : MonoBehaviour
         // with zero alpha.
         if (!gameEventManager.geMan.EventChecker(3))
         {
-            attackSprite[1].color = new Color32(255, 255, 255, 0);
+            attackSprite[(int) BarkType.fire].color = new Color32(255, 255, 255, 0);
         }
 
         if (!gameEventManager.geMan.EventChecker(4))
         {
-            attackSprite[2].color = new Color32(255, 255, 255, 0);
+            attackSprite[(int) BarkType.longShot].color = new Color32(255, 255, 255, 0);
         }
     }
 
