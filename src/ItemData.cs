@@ -32,8 +32,8 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        GameObject newToolTip = Instantiate(Inventory.inv.inventoryPrompt, transform.position, Quaternion.Euler(Vector3.zero));
-        prompt = newToolTip.GetComponentInChildren<Prompt>();
+        GameObject newPrompt = Instantiate(Inventory.inv.inventoryPrompt, transform.position, Quaternion.Euler(Vector3.zero));
+        prompt = newPrompt.GetComponentInChildren<Prompt>();
         prompt.Activate(item, isShop);
         sfxController.sfxCon.SwitchTrack(11, .73f, 0);
     }

@@ -12,7 +12,7 @@ public class dialogueCall : MonoBehaviour {
     private int xpToGive;
     public int difficulty;
     public GameObject damageNumbers;
-    private int i;
+    private int dialogueID;
     public bool findClue;
     public bool isEventTrigger;
     public int triggerID;
@@ -122,10 +122,10 @@ public class dialogueCall : MonoBehaviour {
 
         // An empty names array uses the overload without a name plate.
         if (names.Length >= 1) {
-            dialogueManager.dman.ShowBox(i, dialogue, names);
+            dialogueManager.dman.ShowBox(dialogueID, dialogue, names);
         }
         else {
-            dialogueManager.dman.ShowBox(i, dialogue);
+            dialogueManager.dman.ShowBox(dialogueID, dialogue);
         }
 
         // Clues award 5 XP here as floating numbers and added experience; shops never give any.

@@ -303,24 +303,24 @@ public class enemyController : MonoBehaviour
     {
         if (enemy.type != EnemyType.boss)
         {
-            GameObject hp = Instantiate(UIManager.uiMan.enemyHPBar, transform.position + Vector3.up, Quaternion.Euler(Vector3.zero), gameObject.transform);
-            hp.transform.localScale = new Vector3(.5f, .5f, 0);
-            floatingHealthBar = hp.GetComponentInChildren<Slider>();
+            GameObject hpBar = Instantiate(UIManager.uiMan.enemyHPBar, transform.position + Vector3.up, Quaternion.Euler(Vector3.zero), gameObject.transform);
+            hpBar.transform.localScale = new Vector3(.5f, .5f, 0);
+            floatingHealthBar = hpBar.GetComponentInChildren<Slider>();
             floatingHealthBar.maxValue = enemy.maxHp;
             floatingHealthBar.value = enemy.currentHp;
             // The text label is hidden on normal enemies and left showing on elites.
             if (enemy.type != EnemyType.elite)
             {
-                hp.GetComponentInChildren<TMPro.TextMeshProUGUI>().gameObject.SetActive(false);
+                hpBar.GetComponentInChildren<TMPro.TextMeshProUGUI>().gameObject.SetActive(false);
             }
         }
         else
         {
-            GameObject hp = Instantiate(UIManager.uiMan.bossHPBar);
-            floatingHealthBar = hp.GetComponentInChildren<Slider>();
+            GameObject hpBar = Instantiate(UIManager.uiMan.bossHPBar);
+            floatingHealthBar = hpBar.GetComponentInChildren<Slider>();
             floatingHealthBar.maxValue = enemy.maxHp;
             floatingHealthBar.value = enemy.currentHp;
-            hp.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = gameObject.name;
+            hpBar.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = gameObject.name;
         }
     }
 }

@@ -57,9 +57,9 @@ public class gameLoader : MonoBehaviour
             AnalyticsEvent.GameStart();
             gameEventManager.geMan.WipeProgress();
         }
-        GameObject gameLoader = Instantiate(transistion);
+        GameObject transitionObject = Instantiate(transistion);
         // The transition object outlives the scene load so it can cover the switch.
-        DontDestroyOnLoad(gameLoader);
+        DontDestroyOnLoad(transitionObject);
         StartCoroutine(Transistion());
     }
 }

@@ -89,14 +89,14 @@ public class playerAttack : MonoBehaviour
 
                 //coins
                 case 1:
-                    int random2 = Random.Range(1, 3);
-                    StartCoroutine(gameEventManager.geMan.CoinSpawn(other.transform.position, random2, 0.05f));
+                    int coinCount = Random.Range(1, 3);
+                    StartCoroutine(gameEventManager.geMan.CoinSpawn(other.transform.position, coinCount, 0.05f));
                     break;
 
                 case 2:
                 case 3:
-                    random2 = Random.Range(1, 2);
-                    StartCoroutine(gameEventManager.geMan.CoinSpawn(other.transform.position, random2, 0.05f));
+                    coinCount = Random.Range(1, 2);
+                    StartCoroutine(gameEventManager.geMan.CoinSpawn(other.transform.position, coinCount, 0.05f));
                     break;
 
                 default:

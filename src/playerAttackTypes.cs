@@ -69,16 +69,16 @@ public class playerAttackTypes : MonoBehaviour
         
         // Parented to the player so the attack follows it. The rotation comes from the current
         // facing.
-        var g = Instantiate(playerAttacks[(int) attack], gameObject.transform.position, Quaternion.Euler(Direction()),
+        var barkAttack = Instantiate(playerAttacks[(int) attack], gameObject.transform.position, Quaternion.Euler(Direction()),
             gameObject.transform);
         // Facing down draws the attack in front of the player. Every other facing draws it behind.
         if (playerController.pCon.currentDirection == playerController.Direction.down)
         {
-            g.GetComponentInChildren<SpriteRenderer>().sortingOrder = 1;
+            barkAttack.GetComponentInChildren<SpriteRenderer>().sortingOrder = 1;
         }
         else
         {
-            g.GetComponentInChildren<SpriteRenderer>().sortingOrder = -1;
+            barkAttack.GetComponentInChildren<SpriteRenderer>().sortingOrder = -1;
         }
     }
 

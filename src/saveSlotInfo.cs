@@ -48,8 +48,8 @@ public class saveSlotInfo : MonoBehaviour
         SaveSystem.SaveSettings(SettingsManager.sm.currentSettings);
 
         sfxController.sfxCon.SwitchTrack(2, 0.73f);
-        GameObject itemPickup = Instantiate(gameEventManager.geMan.itemPickUpVFX, transform.position, Quaternion.Euler(Vector3.zero));
-        itemPickup.transform.localScale = new Vector3(50, 50, 50);
+        GameObject pickupVFX = Instantiate(gameEventManager.geMan.itemPickUpVFX, transform.position, Quaternion.Euler(Vector3.zero));
+        pickupVFX.transform.localScale = new Vector3(50, 50, 50);
         Instantiate(gameEventManager.geMan.circleTransition);
         // The 0.7 second delay lets the circle transition play before the load.
         Invoke("LoadTimer", 0.7f);

@@ -10,7 +10,7 @@ SpriteRenderer thisSprite;
 
 
 float timeToChange;
-int i;
+int nextSprite;
 int lastSprite;
 
 
@@ -24,19 +24,19 @@ timeToChange = 0.08f;
 	void Update () {
 		
 
-		    // With one sprite or fewer the loop is skipped, so i stays at its previous value.
-		    while (i == lastSprite && spriteArray.Length > 1)
+		    // With one sprite or fewer the loop is skipped, so nextSprite stays at its previous value.
+		    while (nextSprite == lastSprite && spriteArray.Length > 1)
 		    {
-		        i = Random.Range(0, spriteArray.Length);
+		        nextSprite = Random.Range(0, spriteArray.Length);
 		    }
 
 		    timeToChange -= Time.deltaTime;
 		    if (timeToChange <= 0)
 		    {
 
-		        thisSprite.sprite = spriteArray[i];
+		        thisSprite.sprite = spriteArray[nextSprite];
 		        timeToChange = 0.08f;
-		        lastSprite = i;
+		        lastSprite = nextSprite;
 
 		    }
 		

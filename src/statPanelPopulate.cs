@@ -19,10 +19,10 @@ public class statPanelPopulate : MonoBehaviour
     {
             anim = GetComponent<Animator>();
             //calculate the difference between old playerstats and new playerstats and store those values
-            int Hp = playerHealthController.hp.playerMaxHealth - oldHp;
-            hp.text = "+" + Hp;
-            int Hunger = playerInfo.pi.player.maxHunger - oldHunger;
-            hunger.text = "+" + Hunger;
+            int hpAmount = playerHealthController.hp.playerMaxHealth - oldHp;
+            hp.text = "+" + hpAmount;
+            int hungerAmount = playerInfo.pi.player.maxHunger - oldHunger;
+            hunger.text = "+" + hungerAmount;
             int damageAmount = playerStats.pStats.damageBonus - oldDamage;
             damage.text = "+" + damageAmount;
             

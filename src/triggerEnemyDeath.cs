@@ -99,7 +99,7 @@ void OnTriggerExit2D(Collider2D other)
     void CheckDeaths() {
             // Destroyed enemies compare equal to null in Unity and are dropped here, which is how
             // kills count as cleared.
-            enemies.RemoveAll(gameObject => gameObject == null);
+            enemies.RemoveAll(enemy => enemy == null);
              if (enemies.Count == 0 && triggerStarted == true) 
             {
                 Debug.Log("All enemies gone");
