@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-/// <summary>Enemies and hazards (J47-J57) placed as a stage holds them; the player is moved into contact, barks with z.</summary>
+/// <summary>Enemies and hazards placed as a stage holds them; the player is moved into contact, barks with z.</summary>
 public class EnemiesTests : GameTest
 {
     static GameObject Player => playerController.pCon.gameObject;
@@ -100,7 +100,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J47_EnemyControllerScalesFlashesAndPaysOutOnDeath()
+    public void EnemyControllerScalesFlashesAndPaysOutOnDeath()
     {
         Stage(2, xp: 650); // level 4
         Random.InitState(3);
@@ -170,7 +170,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J48_EnemyHealthManagerScalesIgnoresHitsDuringTheFlashAndPaysOut()
+    public void EnemyHealthManagerScalesIgnoresHitsDuringTheFlashAndPaysOut()
     {
         Stage(2);
         Random.InitState(3);
@@ -246,7 +246,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J49_EnemyMovementIdlesFarAwayChasesAlongTheLargerAxisAndIsKnockedBack()
+    public void EnemyMovementIdlesFarAwayChasesAlongTheLargerAxisAndIsKnockedBack()
     {
         Stage(0);
         var ec = Slime(11f, moves: true, every: 1.5f, detect: 6);
@@ -299,7 +299,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J50_ContactDamageIsScaledByStageAndSingleUseOnesVanish()
+    public void ContactDamageIsScaledByStageAndSingleUseOnesVanish()
     {
         Stage(2);
         enemyDamageController bush = null, spit = null;
@@ -325,7 +325,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J51_JumpingBossMarksThePlayersSpotAndLandsOnIt()
+    public void JumpingBossMarksThePlayersSpotAndLandsOnIt()
     {
         Stage(0);
         enemyJump boss = null;
@@ -372,7 +372,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J52_MageIdlesPrepsAndFiresOrbsWhileItsFollowerTrails()
+    public void MageIdlesPrepsAndFiresOrbsWhileItsFollowerTrails()
     {
         Stage(0);
         Random.InitState(2); // the attack die shows 2: orbs
@@ -413,7 +413,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J53_FrogBossAttacksOnItsTimerPanicsAtHalfHealthAndHurtsOnContact()
+    public void FrogBossAttacksOnItsTimerPanicsAtHalfHealthAndHurtsOnContact()
     {
         Stage(1);
         enemyBossFrog frog = null;
@@ -452,7 +452,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J54_CentipedeLaysOutItsBodyAndMovesItThroughFreeTiles()
+    public void CentipedeLaysOutItsBodyAndMovesItThroughFreeTiles()
     {
         Stage(0);
         Random.InitState(4);
@@ -493,7 +493,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J55_ArrowTrapFiresOnceThePlayerIsInRangeAndTheArrowHurts()
+    public void ArrowTrapFiresOnceThePlayerIsInRangeAndTheArrowHurts()
     {
         Stage(2);
         arrowShooter trap = null;
@@ -524,7 +524,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J56_SpikesRiseAndFallWhileThePlayerIsNearAndHurtUnlessIdle()
+    public void SpikesRiseAndFallWhileThePlayerIsNearAndHurtUnlessIdle()
     {
         Stage(1);
         trapDamage spikes = null;
@@ -553,7 +553,7 @@ public class EnemiesTests : GameTest
     }
 
     [Fact]
-    public void J57_BouncerTurnsBackOnHitsAndHurtsThePlayer()
+    public void BouncerTurnsBackOnHitsAndHurtsThePlayer()
     {
         Stage(2);
         bounceObject ball = null;

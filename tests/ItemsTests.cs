@@ -5,7 +5,7 @@ using Xunit;
 public class ItemsTests : GameTest
 {
     [Fact]
-    public void J29_ItemDataComesFromTheDataFileAndUnknownIdsGiveTheEmptyItem()
+    public void ItemDataComesFromTheDataFileAndUnknownIdsGiveTheEmptyItem()
     {
         NewGame();
         var beans = Inventory.inv.items[1];
@@ -57,7 +57,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J28_AddStacksAndFillsRemoveClearsEquipTogglesTheBonuses()
+    public void AddStacksAndFillsRemoveClearsEquipTogglesTheBonuses()
     {
         NewGame();
         var stats = playerStats.pStats;
@@ -95,7 +95,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J30_InventoryOpensOnlyWithTheBackpackWhosePickupShowsItsDialogThenTheCallToAction()
+    public void InventoryOpensOnlyWithTheBackpackWhosePickupShowsItsDialogThenTheCallToAction()
     {
         NewGame();
         var anim = Inv.GetComponent<Animator>();
@@ -146,7 +146,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J31_DraggingMovesOrSwapsItemsButNotShopItems()
+    public void DraggingMovesOrSwapsItemsButNotShopItems()
     {
         NewGame();
         Host.Drag("Red Collar", "Slot(Clone)#3");
@@ -170,7 +170,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J32_HoverShowsTheItemsTooltipAndASecondHoverKeepsOne()
+    public void HoverShowsTheItemsTooltipAndASecondHoverKeepsOne()
     {
         NewGame();
         Host.Hover("Jelly Beans");
@@ -186,7 +186,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J33_ItemPromptsUseEquipAndNameKeyItems()
+    public void ItemPromptsUseEquipAndNameKeyItems()
     {
         NewGame();
         Assert.Equal("Use <color=white>Jelly Beans</color>?\n\n\n \n", Answer("Jelly Beans", "Yes"));
@@ -232,7 +232,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J34_TouchedPickupsAreFoundAddedAndCountedAndDropsSpawnPickups()
+    public void TouchedPickupsAreFoundAddedAndCountedAndDropsSpawnPickups()
     {
         NewGame();
         var bone = GameObject.Find("Old Bone");
@@ -278,7 +278,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J35_ShopGhostTalksThenSellsForCoins()
+    public void ShopGhostTalksThenSellsForCoins()
     {
         NewGame();
         levelManager.levelMan.StageSelector(7);
@@ -325,7 +325,7 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
-    public void J36_ChestsGiveCoinsOrTheirItemAndStayOpen()
+    public void ChestsGiveCoinsOrTheirItemAndStayOpen()
     {
         NewGame();
         Engine.Build(() => Scenes.Chest(Scenes.Obj("Rewards"), 2.5f, 0.5f, 0, 12, true));

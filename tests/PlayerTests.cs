@@ -31,7 +31,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J17_HeldKeysMoveThePlayerAlongItsFacingUnlessPaused()
+    public void HeldKeysMoveThePlayerAlongItsFacingUnlessPaused()
     {
         NewGame();
         var start = At;
@@ -59,7 +59,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J18_ZBarksTurnedToTheFacingHurtsEnemiesAndBreaksPots()
+    public void ZBarksTurnedToTheFacingHurtsEnemiesAndBreaksPots()
     {
         NewGame();
         var slime = GameObject.Find("Slime").GetComponent<enemyController>();
@@ -110,7 +110,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J19_APowerUpTeachesItsBarkOnceAndGoes()
+    public void APowerUpTeachesItsBarkOnceAndGoes()
     {
         NewGame();
         var item = PowerUp();
@@ -146,7 +146,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J20_DashGrowsAndShrinksTheDogAndLocksTheButtonOnlyWithEvent36()
+    public void DashGrowsAndShrinksTheDogAndLocksTheButtonOnlyWithEvent36()
     {
         NewGame();
         var button = GameObject.Find("DashButton").GetComponent<Button>();
@@ -178,7 +178,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J21_ATouchedCoinIsCountedTwiceAndGone()
+    public void ATouchedCoinIsCountedTwiceAndGone()
     {
         NewGame();
         int collected = statTracker.st.coinCollected;
@@ -197,7 +197,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J22_DamageLessArmorThenDeathEndsOnTheGameOverScreen()
+    public void DamageLessArmorThenDeathEndsOnTheGameOverScreen()
     {
         NewGame();
         playerStats.pStats.armor = 3;
@@ -233,7 +233,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J23_HealthPickupsHealEightPercentUpToTheMaximum()
+    public void HealthPickupsHealEightPercentUpToTheMaximum()
     {
         NewGame();
         Hp.PlayerDamaged(30);
@@ -262,7 +262,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J24_HungerDropsEachSecondThenCostsHealth()
+    public void HungerDropsEachSecondThenCostsHealth()
     {
         NewGame();
         var player = playerInfo.pi.player;
@@ -299,7 +299,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J25_XPComesOverFramesAndLevelsUpByTheFormulas()
+    public void XPComesOverFramesAndLevelsUpByTheFormulas()
     {
         NewGame();
         var stats = playerStats.pStats;
@@ -332,7 +332,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J26_FirstGameOverGoesToFirstDeathThenLaterOnesReloadMain()
+    public void FirstGameOverGoesToFirstDeathThenLaterOnesReloadMain()
     {
         NewGame();
         Die();
@@ -372,7 +372,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void J27_ReviveNeedsAdsRemovedWhichTheStoreNeverGrants()
+    public void ReviveNeedsAdsRemovedWhichTheStoreNeverGrants()
     {
         NewGame();
         Host.Click("RemoveAds");

@@ -32,7 +32,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J58_ShakeRampsTheVCamNoiseThenResetsAndIgnoresASecondShake()
+    public void ShakeRampsTheVCamNoiseThenResetsAndIgnoresASecondShake()
     {
         NewGame();
         Assert.False(LookAt.followCam.gameObject.activeSelf);
@@ -50,7 +50,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J59_CameraTargeterPutsItselfInSlotOneWhileThePlayerIsInside()
+    public void CameraTargeterPutsItselfInSlotOneWhileThePlayerIsInside()
     {
         NewGame();
         var zone = Make<CameraTargeter>("LookHere", 2.5f, -0.5f, t => Scenes.Box(t.gameObject, 1, 1, true));
@@ -66,7 +66,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J60_EventPanTakesTheCameraToItsTargetHoldsAndBringsItBack()
+    public void EventPanTakesTheCameraToItsTargetHoldsAndBringsItBack()
     {
         NewGame();
         var target = Scenes.Obj("PanTarget", null, null, 20, -10).transform;
@@ -93,7 +93,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J61_HudShowsHpLevelHidesStatusZoomsAndReadsDashAndPcEvents()
+    public void HudShowsHpLevelHidesStatusZoomsAndReadsDashAndPcEvents()
     {
         NewGame();
         var ui = UIManager.uiMan;
@@ -137,7 +137,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J62_LetterboxOnANarrowScreenAndSideBarsOnAWideOne()
+    public void LetterboxOnANarrowScreenAndSideBarsOnAWideOne()
     {
         try
         {
@@ -165,7 +165,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J63_FadesCoverTheScreenLoadTheirSceneOrFadeBackAndLoaderMoves()
+    public void FadesCoverTheScreenLoadTheirSceneOrFadeBackAndLoaderMoves()
     {
         var idle = Make<screenFader>("Idle", 0, 0, f => Scenes.Add<Animator>(f.gameObject));
         bool faded = false;
@@ -203,7 +203,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J64_ScrollingBackgroundReturnsToItsStartAtTheTarget()
+    public void ScrollingBackgroundReturnsToItsStartAtTheTarget()
     {
         var bg = Scenes.Obj("Background", null, null, 3, 4);
         Make<scrollingBG>("Scroller", 0, 0, s => s.scrollingOBJ = bg);
@@ -221,7 +221,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J65_SfxFallsBackToClipZeroWithRandomPitchMusicSwitchesRandomizerKeepsPlaying()
+    public void SfxFallsBackToClipZeroWithRandomPitchMusicSwitchesRandomizerKeepsPlaying()
     {
         var sfx = sfxController.sfxCon.GetComponent<AudioSource>();
         sfxController.sfxCon.SwitchTrack(42, 0.2f);
@@ -258,7 +258,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J66_DamageNumbersRiseAndGoFlashingObjectsWaitWhilePausedAndSetEventsRemoveThem()
+    public void DamageNumbersRiseAndGoFlashingObjectsWaitWhilePausedAndSetEventsRemoveThem()
     {
         NewGame();
         playerHealthController.hp.PlayerDamaged(7);
@@ -298,7 +298,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J66_SpriteRandomizerDashParticlesBoyWalkDpadRelayVersionMaskAndCameraBounds()
+    public void SpriteRandomizerDashParticlesBoyWalkDpadRelayVersionMaskAndCameraBounds()
     {
         Assert.Equal("Sample Studio - v" + Application.version, GameObject.Find("AppVersion").GetComponent<TextMeshProUGUI>().text);
         NewGame();
@@ -364,7 +364,7 @@ public class PresentationTests : GameTest
     }
 
     [Fact]
-    public void J67_Benchmark03WheelAndMaterialFactory()
+    public void Benchmark03WheelAndMaterialFactory()
     {
         Make<Benchmark03>("Bench", 0, 0);
         Engine.Frame();

@@ -31,7 +31,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J1_SaveSlotCardsShowTheSavedSlotAndTheEmptyOnes()
+    public void SaveSlotCardsShowTheSavedSlotAndTheEmptyOnes()
     {
         NewGame(1);
         Restart();
@@ -49,7 +49,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J2_NewGameWipesProgressThenStartsStageZeroAndSaves()
+    public void NewGameWipesProgressThenStartsStageZeroAndSaves()
     {
         Directory.CreateDirectory(Saves);
         File.WriteAllText(SaveFile("playerInfo2.dat"), "{}");
@@ -76,7 +76,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J3_SaveWritesTheSlotsProgressAndPlayerFiles()
+    public void SaveWritesTheSlotsProgressAndPlayerFiles()
     {
         NewGame(1);
         Hold("d", 1.2f);                                   // the coin, then the Old Bone
@@ -102,7 +102,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J4_LoadOnASlotCardRestoresTheSavedGame()
+    public void LoadOnASlotCardRestoresTheSavedGame()
     {
         NewGame(1);
         Inventory.inv.AddItem(1);
@@ -145,7 +145,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J5_GameOverRecordsTheDeathAndTheBackpackWaitsInThatStage()
+    public void GameOverRecordsTheDeathAndTheBackpackWaitsInThatStage()
     {
         NewGame(1);
         Hold("d", 0.6f);
@@ -172,7 +172,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J6_ToggledSettingsAreBroadcastSavedAndReadOnTheNextStart()
+    public void ToggledSettingsAreBroadcastSavedAndReadOnTheNextStart()
     {
         Run(0.1f);
         Assert.True(File.Exists(SaveFile("settings.dat")));
@@ -202,7 +202,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J7_VolumeIsCappedMutedAndAMutedGameStartsMuted()
+    public void VolumeIsCappedMutedAndAMutedGameStartsMuted()
     {
         var sfx = sfxController.sfxCon.GetComponent<AudioSource>();
         var music = musicController.mcCon.GetComponent<AudioSource>();
@@ -242,7 +242,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J8_StatsAreCountedShownKeptOverARestartAndReset()
+    public void StatsAreCountedShownKeptOverARestartAndReset()
     {
         NewGame();
         Hold("d", 0.6f);                                   // the coin
@@ -269,7 +269,7 @@ public class SavesTests : GameTest
     }
 
     [Fact]
-    public void J9_IntroTextTypesAdvancesOnClicksThenStartsANewGame()
+    public void IntroTextTypesAdvancesOnClicksThenStartsANewGame()
     {
         TMPro.TextMeshProUGUI text = null;
         Engine.Build(() =>

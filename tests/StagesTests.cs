@@ -32,7 +32,7 @@ public class StagesTests : GameTest
     PlayerData SavedData() => JsonUtility.FromJson<PlayerData>(File.ReadAllText(SaveFile("playerInfo.dat")));
 
     [Fact]
-    public void J10_StageSelectorReplacesTheStageAndSetsUpTheNewOne()
+    public void StageSelectorReplacesTheStageAndSetsUpTheNewOne()
     {
         NewGame();
         Pc.transform.position = new Vector3(9, -9, 0);
@@ -63,7 +63,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J11_TouchingTheExitAsksNoClosesYesBuildsTheNextFloor()
+    public void TouchingTheExitAsksNoClosesYesBuildsTheNextFloor()
     {
         NewGame();
         Walk("s", 0.4f);
@@ -100,7 +100,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J12_PortalItemLeadsToTheHubAndBackToTheRememberedStage()
+    public void PortalItemLeadsToTheHubAndBackToTheRememberedStage()
     {
         NewGame();
         Lm.StageSelector(2);
@@ -123,7 +123,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J13_LevelSelectAndTimedStageBuildTheirStages()
+    public void LevelSelectAndTimedStageBuildTheirStages()
     {
         NewGame();
         GameObject room = null;
@@ -153,7 +153,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J14_TeleportPadFadesThePlayerOntoItsTarget()
+    public void TeleportPadFadesThePlayerOntoItsTarget()
     {
         NewGame();
         Engine.Build(() =>
@@ -177,7 +177,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J15_CheckpointRefillsPlacesThePlayerBelowAndSaves()
+    public void CheckpointRefillsPlacesThePlayerBelowAndSaves()
     {
         NewGame();
         var hp = playerHealthController.hp;
@@ -221,7 +221,7 @@ public class StagesTests : GameTest
     }
 
     [Fact]
-    public void J16_AbovePitKeepsOnPlatformWhileThePlayerIsInside()
+    public void AbovePitKeepsOnPlatformWhileThePlayerIsInside()
     {
         NewGame();
         Engine.Build(() =>

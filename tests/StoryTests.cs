@@ -37,7 +37,7 @@ public class StoryTests : GameTest
         Scenes.Add<dialogueCall>(Obj(name, x, y, box, true, parent), d => d.dialogue = lines);
 
     [Fact]
-    public void J37_TheGhostTalksOncePageByPageWhileTheGameIsPaused()
+    public void TheGhostTalksOncePageByPageWhileTheGameIsPaused()
     {
         NewGame();
         Walk("s", 0.8f);
@@ -73,7 +73,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J38_ACluePullsThePlayerNearAndGivesFiveXpOnce()
+    public void ACluePullsThePlayerNearAndGivesFiveXpOnce()
     {
         NewGame();
         Engine.Build(() => Scenes.Add<dialogueCall>(Obj("Clue", 2.5f, 6.5f, 1), d => { d.findClue = true; d.dialogue = new[] { "Paw prints!" }; }));
@@ -100,7 +100,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J39_BarkingAtAChoiceAsksAndYesActivatesItsObject()
+    public void BarkingAtAChoiceAsksAndYesActivatesItsObject()
     {
         NewGame();
         dialogueChoice choice = null;
@@ -169,7 +169,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J40_AQuestCountsTwoPickupsThenTheGhostPaysOutAndLeavesForGood()
+    public void AQuestCountsTwoPickupsThenTheGhostPaysOutAndLeavesForGood()
     {
         NewGame();
         var q = QuestGhost();
@@ -213,7 +213,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J41_ACutsceneTalksThenWaitsForTheAnimatedStateToEndThenGoes()
+    public void ACutsceneTalksThenWaitsForTheAnimatedStateToEndThenGoes()
     {
         NewGame();
         cutSceneManager cut = null;
@@ -249,7 +249,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J42_ATimelinePausesTheGameUntilNearItsEndAndADialoguePausesIt()
+    public void ATimelinePausesTheGameUntilNearItsEndAndADialoguePausesIt()
     {
         NewGame();
         PlayableDirector pd = null, mill = null;
@@ -317,7 +317,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J43_AStepSwitchOpensOnlyWithItsKeyAndReappliesOnceItsEventIsSet()
+    public void AStepSwitchOpensOnlyWithItsKeyAndReappliesOnceItsEventIsSet()
     {
         NewGame();
         var (step, gate, bridge) = Switch(2.5f);
@@ -351,7 +351,7 @@ public class StoryTests : GameTest
         Scenes.Add<enemyController>(Scenes.Add<AudioSource>(Scenes.Add<SpriteRenderer>(Obj("Slime", x, y, 0.9f, false, null, "enemy")).gameObject).gameObject);
 
     [Fact]
-    public void J44_AKillZoneSwitchesItsObjectsOnceItsLastEnemyIsGone()
+    public void AKillZoneSwitchesItsObjectsOnceItsLastEnemyIsGone()
     {
         NewGame();
         GameObject zone = null, door = null, bridge = null;
@@ -385,7 +385,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J45_AnEventEffectSpawnsItsEffectPlaysItsSoundAndMayRemoveItself()
+    public void AnEventEffectSpawnsItsEffectPlaysItsSoundAndMayRemoveItself()
     {
         NewGame();
         triggerActivated t = null;
@@ -411,7 +411,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void J46_APushedBlockSlidesOneTileUnlessBlockedAndTheSwitchResetsIt()
+    public void APushedBlockSlidesOneTileUnlessBlockedAndTheSwitchResetsIt()
     {
         NewGame();
         GameObject block = null, rock = null;
