@@ -27,7 +27,7 @@ public class trapDamage : MonoBehaviour
             sfx = GetComponent<AudioSource>();
         }
         // Damage grows with stage; for stage 1 it is floor(8 * 2^1.9), which is 29.
-        damageAmount = (int)Mathf.Floor((damageAmount) * Mathf.Pow((levelManager.levelMan.currentStage + 1), 1.9f));
+        damageAmount = (int)Mathf.Floor(damageAmount * Mathf.Pow((levelManager.levelMan.currentStage + 1), 1.9f));
         
     }
 
@@ -71,7 +71,7 @@ public class trapDamage : MonoBehaviour
         }
         if(other.tag == "enemy"){
             if(anim.GetCurrentAnimatorStateInfo(0).IsName("spikeIdle") != true && other.GetComponent<enemyController>() != null){
-                (other.GetComponent<enemyController>()).HurtEnemy(damageAmount);
+                other.GetComponent<enemyController>().HurtEnemy(damageAmount);
             }
         }
     }
