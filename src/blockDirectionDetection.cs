@@ -7,19 +7,19 @@ using UnityEngine;
 public class blockDirectionDetection : MonoBehaviour
 {
     public int trigger;
-    movableBlock triggerSide;
+    movableBlock block;
 
     bool vBlock;
     bool hBlock;
 
     void Start()
     {
-        triggerSide = GetComponentInParent<movableBlock>();
+        block = GetComponentInParent<movableBlock>();
     }
     private void OnTriggerEnter2D(Collider2D other)
     {
         // Once the block has moved, its sensors ignore contacts.
-        if(triggerSide.blockMoved == false)
+        if(block.blockMoved == false)
         {
             if (trigger == 4 || trigger == 1)
             {
@@ -27,11 +27,11 @@ public class blockDirectionDetection : MonoBehaviour
                 {
                     // The blocked flag stays set until something leaves this sensor.
                     vBlock = true;
-                    triggerSide.TriggerEnteredVertical(trigger, true);
+                    block.TriggerEnteredVertical(trigger, true);
                 }
                 else if(vBlock == false && other.gameObject.tag == "Player")
                 {
-                    triggerSide.TriggerEnteredVertical(trigger, false);
+                    block.TriggerEnteredVertical(trigger, false);
                 }
                     
                 
@@ -41,11 +41,11 @@ public class blockDirectionDetection : MonoBehaviour
                 if (other.gameObject.tag != "Player" && other.gameObject.tag != "enemy")
                 {
                     hBlock = true;
-                    triggerSide.TriggerEnteredHorizontal(trigger, true);
+                    block.TriggerEnteredHorizontal(trigger, true);
                 }
                 else if (hBlock == false && other.gameObject.tag == "Player")
                 {
-                    triggerSide.TriggerEnteredHorizontal(trigger, false);
+                    block.TriggerEnteredHorizontal(trigger, false);
                 }
                     
             }
@@ -58,19 +58,19 @@ public class blockDirectionDetection : MonoBehaviour
     /// </summary>
     private void OnTriggerExit2D(Collider2D other)
     {
-        if (triggerSide.blockMoved == false)
+        if (block.blockMoved == false)
         {
             if (other.gameObject.tag != "Player" && other.gameObject.tag != "enemy")
             {
                 if (trigger == 4 || trigger == 1)
                 {
                     vBlock = false;
-                    triggerSide.TriggerEnteredVertical(trigger, false);
+                    block.TriggerEnteredVertical(trigger, false);
                 }
                 if (trigger == 2 || trigger == 3)
                 {
                     hBlock = false;
-                    triggerSide.TriggerEnteredHorizontal(trigger, false);
+                    block.TriggerEnteredHorizontal(trigger, false);
                 }
             }
 

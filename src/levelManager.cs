@@ -177,9 +177,9 @@ public class levelManager : MonoBehaviour
 
 
         //finds the vCam and sets up its confiner
-        CinemachineConfiner vCam = GameObject.FindGameObjectWithTag("vCam").GetComponent<CinemachineConfiner>();
+        CinemachineConfiner confiner = GameObject.FindGameObjectWithTag("vCam").GetComponent<CinemachineConfiner>();
         // The confiner uses the CompositeCollider2D on the bounds object, so the prefab needs one.
-        vCam.m_BoundingShape2D = bounds.GetComponent<CompositeCollider2D>();
+        confiner.m_BoundingShape2D = bounds.GetComponent<CompositeCollider2D>();
         yield return new WaitForSeconds(.5f);
 
         //needs to be after stage loads
