@@ -22,8 +22,8 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     private bool isShop;
     void Start()
     {
-        inv = Inventory.inv.GetComponent<Inventory>();
-        tooltip = Inventory.inv.GetComponent<Inventory>().toolTip.GetComponent<ToolTip>();
+        inv = Inventory.inv;
+        tooltip = Inventory.inv.toolTip.GetComponent<ToolTip>();
         if (this.GetComponentInParent<shopUI>() != null)
         {
             isShop = true;
